@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-public class BufferFactory2 : IBufferProvider
+public class BufferFactory2 : IBufferProvider, IBufferFactory
 {
     public BufferFactory2()
     {
@@ -257,9 +257,11 @@ public class BufferFactory2 : IBufferProvider
 
         public IEnumerator<char> GetEnumerator()
         {
-            for (int i = 0; i < length; i++)
+            // The count is read again on every pass, so the enumeration follows the length as it
+            // changes.
+            for (int index = 0; index < GetCharCount(); index++)
             {
-                yield return this[i];
+                yield return this[index];
             }
         }
 
@@ -385,9 +387,11 @@ public class BufferFactory2 : IBufferProvider
 
         public IEnumerator<byte> GetEnumerator()
         {
-            for (int i = 0; i < length; i++)
+            // GetCount is checked on every step, so enumeration stops early if the storage
+            // shrinks.
+            for (int index = 0; index < GetCount(); index++)
             {
-                yield return this[i];
+                yield return storage.GetAt(index);
             }
         }
 

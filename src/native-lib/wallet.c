@@ -1,0 +1,2 @@
+/* placeholder */
+int native_lib_placeholder(void) { return 0; }
