@@ -42,7 +42,7 @@ int generateSeed(uint8_t *out, size_t n);            /* fills out[n] with random
 wbuf *generateSeedSecure(size_t n);                  /* new buffer of n random bytes */
 
 /* ---- password entropy ---- */
-double cE(const wbuf *chars);                        /* char buffer -> chars * log2(pool), pool =
+double cE(const wbuf *chars);                        /* char buffer -> UTF-16 units * log2(pool), pool =
                                                         sum of classes present: a-z 26, A-Z 26,
                                                         0-9 10, anything else 33; 0 when empty */
 
@@ -107,7 +107,8 @@ int wallet_blake2b(const uint8_t *data, size_t len, uint8_t *out, size_t outLen)
 
 /* ---- Web3 Secret Storage v3 ---- */
 /* dk = KDF(UTF-8 password); AES-CTR key = dk[0..keyBits/8) (128 -> AES-128, 256 -> AES-256);
-   mac = Keccak-256(dk[16..32) || ciphertext). */
+   mac = Keccak-256(dk[16..32) || ciphertext). Published v3 test vectors: pbkdf2 c=262144;
+   scrypt n=262144 r=1 p=8 (not r=8 p=1). */
 int keystoreEncryptScrypt(const wbuf *value, const wbuf *password, uint8_t *ciphertext,
                           uint8_t *iv16, uint8_t *salt32, uint8_t *mac32, int64_t n, int32_t r,
                           int32_t p, size_t dkLen, size_t keyBits);
@@ -119,7 +120,9 @@ wbuf *keystoreDecryptScrypt(const wbuf *password, const uint8_t *mac, const uint
                             int32_t r, int32_t p, const uint8_t *salt, size_t saltLen,
                             size_t dkLen, size_t keyBits, size_t macLen);
                                                      /* new plaintext buffer; NULL on MAC
-                                                        mismatch (wrong password) */
+                                                        mismatch (wrong password), or unless
+                                                        ivLen 16, macLen 32, dkLen 32..1024,
+                                                        keyBits 128 or 256 */
 wbuf *keystoreDecryptPbkdf2Sha256(const wbuf *password, const uint8_t *mac, const uint8_t *iv,
                                   size_t ivLen, const uint8_t *ciphertext, size_t ctLen, int32_t c,
                                   const uint8_t *salt, size_t saltLen, size_t dkLen,
