@@ -35,7 +35,7 @@ public class AddressFactory : PrivateKeyType, IKeyType
         byte[] r = new byte[32];
         byte v;
 
-        if (!NativeWalletMethods.EthSignTransaction(keys.GetHandle(), keys.HasHandle(), data, (nuint)data.Length, r, s, out v))
+        if (!NativeWalletMethods.EthSignTransaction(keys.GetHandle(), keys.HasHandle, data, (nuint)data.Length, r, s, out v))
         {
             NativeGuard.ThrowForErrorCode(WalletErrorCode.ErrorCode21);
         }
@@ -58,7 +58,7 @@ public class AddressFactory : PrivateKeyType, IKeyType
 
         string message = Encoding.UTF8.GetString(messageInput);
         messageInput = Encoding.UTF8.GetBytes(AddressEncoder.MessageHeader + messageInput.Length.ToString() + message);
-        messageInput = BufferExtensions.Keccak256(messageInput);
+        messageInput = BufferExtensions.ComputeKeccak256(messageInput);
 
         nint personalPublicKey = NativeGuard.EnsureValid(NativeWalletMethods.EcRecover(messageInput, signature, GetRecoveryId(signature[64])), WalletErrorCode.ErrorCode34);
         return new PublicKey(context, BufferFactory2.BytesFromHandle(personalPublicKey));

@@ -6,6 +6,11 @@ using System.Linq;
 using System.Numerics;
 using System.Text;
 using LorbeTo;
+using IExtensibleMessage = ProtoBuf.IExtensible;
+using ExtensionObject = ProtoBuf.IExtension;
+using ExtensionHelper = ProtoBuf.Extensible;
+using OneOfUnion = ProtoBuf.DiscriminatedUnionObject;
+using ProtoSerializer = ProtoBuf.Serializer;
 
 public class ChainTransactionBuilder : KeystoreType, IKeyType
 {
@@ -23,8 +28,8 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
 
     public byte[] BuildSignedTransaction(IKeyOperations A_0, ITransferRequest A_1)
     {
-        var RB_0 = (BnbAddressSpec)((ITransferRequestData)A_1).j9();
-        var RS_0 = A_0.j((IAddressSpec)RB_0);
+        var RB_0 = (BnbAddressSpec)((ITransferRequestData)A_1).GetSender();
+        var RS_0 = A_0.ToAddressString((IAddressSpec)RB_0);
         var RV_0 = A_1.eaf();
         // The same Coin instance is used for both the input and the output, so the amount and
         // denomination are identical on both sides of the send.
@@ -34,7 +39,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
             ChainId = A_1.eav(),
             AccountNumber = A_1.eak(),
             Sequence = A_1.eay(),
-            TestNet = EnumComparer<NetworkKind, int>.x((EnumComparer<NetworkKind, int>)RB_0.e(), (EnumComparer<NetworkKind, int>)NetworkKind.x),
+            TestNet = EnumComparer<NetworkKind, int>.AreEqual((EnumComparer<NetworkKind, int>)RB_0.GetNetwork(), (EnumComparer<NetworkKind, int>)NetworkKind.TestNet),
             Source = A_1.ea9(),
             Memo = A_1.ean(),
             SendOrder = new SendMsg {
@@ -49,7 +54,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
                 },
                 Outputs = {
                     new SendMsg.Output {
-                        Address = Decode(((ITransferRequestData)A_1).jl()),
+                        Address = Decode(((ITransferRequestData)A_1).GetRecipient()),
                         Coins = { RL_0 }
                     }
                 }
@@ -62,7 +67,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         var RS_1 = BuildSignDocument(RO_0);
         // The UTF-8 bytes of the JSON are hashed by BufferExtensions.q, and that digest is what
         // gets signed.
-        var RB_1 = BufferExtensions.q(Encoding.UTF8.GetBytes(RS_1));
+        var RB_1 = BufferExtensions.Sha256(Encoding.UTF8.GetBytes(RS_1));
         // The native signer fills these buffers: 64 bytes of signature and a 33-byte public key.
         // The key buffer length is written as the key's length prefix below.
         var RB_2 = new byte[64];
@@ -70,7 +75,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
 
         // If the call returns false, ThrowForErrorCode is called, and the buffers are not used
         // afterwards.
-        if (!NativeWalletMethods.CurveSecp256k1(ByteStreamExtensions.GetHandle(A_0), A_0.e(), RB_1, RB_2, RB_3))
+        if (!NativeWalletMethods.CurveSecp256k1(ByteStreamExtensions.GetHandle(A_0), A_0.HasHandle, RB_1, RB_2, RB_3))
             NativeGuard.ThrowForErrorCode(WalletErrorCode.ErrorCode33);
 
         // Layout is the 4-byte SecpPubkey prefix, one length byte (33) and then the 33 key bytes,
@@ -146,7 +151,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
     {
         using(var RS_0 = new System.IO.MemoryStream())
         {
-            ProtoSerializer.e(RS_0, A_0);
+            ProtoSerializer.Serialize(RS_0, A_0);
             return RS_0.ToArray();
         }
     }
@@ -192,38 +197,38 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
     /// signature is computed over these exact bytes, so reordering keys, changing formatting or
     /// renaming a field changes the hash and the signature.
     /// </summary>
-    static string BuildSignDocument(ErrorMessages A_0) => ((IJsonValue)new JsonObject
+    static string BuildSignDocument(ErrorMessages A_0) => JsonSerializer.Serialize((IJsonValue)new JsonObject
     {
         // The numeric fields go through DictionaryMerger.e before they are wrapped, so they are
         // written in a different JSON form from the values wrapped directly.
-        ["account_number"] = IJsonValue.x(DictionaryMerger.e((IConvertible)A_0.AccountNumber)),
-        ["chain_id"] = IJsonValue.x(A_0.ChainId),
+        ["account_number"] = IJsonValue.Create(DictionaryMerger.ToInvariantString((IConvertible)A_0.AccountNumber)),
+        ["chain_id"] = IJsonValue.Create(A_0.ChainId),
         ["data"] = null,
-        ["memo"] = IJsonValue.x(A_0.Memo),
-        ["msgs"] = new JsonArray { BuildMsgJson(A_0) }, ["sequence"] = IJsonValue.x(DictionaryMerger.e((IConvertible)A_0.Sequence)),
-        ["source"] = IJsonValue.x(DictionaryMerger.e((IConvertible)A_0.Source))
-    }).e(JsonFormatting.None);
+        ["memo"] = IJsonValue.Create(A_0.Memo),
+        ["msgs"] = new JsonArray { BuildMsgJson(A_0) }, ["sequence"] = IJsonValue.Create(DictionaryMerger.ToInvariantString((IConvertible)A_0.Sequence)),
+        ["source"] = IJsonValue.Create(DictionaryMerger.ToInvariantString((IConvertible)A_0.Source))
+    }, JsonFormatting.None);
 
     static IJsonValue BuildMsgJson(ErrorMessages A_0)
     {
         if (A_0.TradeOrder != null)
             return new JsonObject
             {
-                ["id"] = IJsonValue.x(A_0.TradeOrder.Id),
-                ["ordertype"] = IJsonValue.e(2),
-                ["price"] = IJsonValue.e(A_0.TradeOrder.Price),
-                ["quantity"] = IJsonValue.e(A_0.TradeOrder.Quantity),
-                ["sender"] = IJsonValue.x(Encode(A_0.TradeOrder.Sender, A_0.TestNet)),
-                ["side"] = IJsonValue.e(A_0.TradeOrder.Side),
-                ["symbol"] = IJsonValue.x(A_0.TradeOrder.Symbol),
-                ["timeinforce"] = IJsonValue.e(A_0.TradeOrder.Timeinforce)
+                ["id"] = IJsonValue.Create(A_0.TradeOrder.Id),
+                ["ordertype"] = IJsonValue.Create(2),
+                ["price"] = IJsonValue.Create(A_0.TradeOrder.Price),
+                ["quantity"] = IJsonValue.Create(A_0.TradeOrder.Quantity),
+                ["sender"] = IJsonValue.Create(Encode(A_0.TradeOrder.Sender, A_0.TestNet)),
+                ["side"] = IJsonValue.Create(A_0.TradeOrder.Side),
+                ["symbol"] = IJsonValue.Create(A_0.TradeOrder.Symbol),
+                ["timeinforce"] = IJsonValue.Create(A_0.TradeOrder.Timeinforce)
             };
         if (A_0.CancelTradeOrder != null)
             return new JsonObject
             {
-                ["refid"] = IJsonValue.x(A_0.CancelTradeOrder.Refid),
-                ["sender"] = IJsonValue.x(Encode(A_0.CancelTradeOrder.Sender, A_0.TestNet)),
-                ["symbol"] = IJsonValue.x(A_0.CancelTradeOrder.Symbol)
+                ["refid"] = IJsonValue.Create(A_0.CancelTradeOrder.Refid),
+                ["sender"] = IJsonValue.Create(Encode(A_0.CancelTradeOrder.Sender, A_0.TestNet)),
+                ["symbol"] = IJsonValue.Create(A_0.CancelTradeOrder.Symbol)
             };
         if (A_0.SendOrder != null)
             return new JsonObject
@@ -234,16 +239,16 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         if (A_0.FreezeOrder != null)
             return new JsonObject
             {
-                ["from"] = IJsonValue.x(Encode(A_0.FreezeOrder.From, A_0.TestNet)),
-                ["symbol"] = IJsonValue.x(A_0.FreezeOrder.Symbol),
-                ["amount"] = IJsonValue.e(A_0.FreezeOrder.Amount)
+                ["from"] = IJsonValue.Create(Encode(A_0.FreezeOrder.From, A_0.TestNet)),
+                ["symbol"] = IJsonValue.Create(A_0.FreezeOrder.Symbol),
+                ["amount"] = IJsonValue.Create(A_0.FreezeOrder.Amount)
             };
         if (A_0.UnfreezeOrder != null)
             return new JsonObject
             {
-                ["from"] = IJsonValue.x(Encode(A_0.UnfreezeOrder.From, A_0.TestNet)),
-                ["symbol"] = IJsonValue.x(A_0.UnfreezeOrder.Symbol),
-                ["amount"] = IJsonValue.e(A_0.UnfreezeOrder.Amount)
+                ["from"] = IJsonValue.Create(Encode(A_0.UnfreezeOrder.From, A_0.TestNet)),
+                ["symbol"] = IJsonValue.Create(A_0.UnfreezeOrder.Symbol),
+                ["amount"] = IJsonValue.Create(A_0.UnfreezeOrder.Amount)
             };
 
         throw new NotSupportedException();
@@ -256,7 +261,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         foreach (var RS_0 in A_0.Inputs)
             RH_0.Add(new JsonObject
             {
-                ["address"] = IJsonValue.x(Encode(RS_0.Address, A_1)),
+                ["address"] = IJsonValue.Create(Encode(RS_0.Address, A_1)),
                 ["coins"] = Encode(RS_0.Coins)
             });
 
@@ -270,7 +275,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         foreach (var RS_0 in A_0.Outputs)
             RH_0.Add(new JsonObject
             {
-                ["address"] = IJsonValue.x(Encode(RS_0.Address, A_1)),
+                ["address"] = IJsonValue.Create(Encode(RS_0.Address, A_1)),
                 ["coins"] = Encode(RS_0.Coins)
             });
 
@@ -284,8 +289,8 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         foreach (var RS_0 in A_0)
             RH_0.Add(new JsonObject
             {
-                ["amount"] = IJsonValue.e(RS_0.Amount),
-                ["denom"] = IJsonValue.x(RS_0.Denom)
+                ["amount"] = IJsonValue.Create(RS_0.Amount),
+                ["denom"] = IJsonValue.Create(RS_0.Denom)
             });
 
         return RH_0;
@@ -295,7 +300,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
     {
         byte[] RB_0 = default;
         string RS_0 = default;
-        Bech32.x(A_0, ref RS_0, ref RB_0);
+        Bech32.Decode(A_0, ref RS_0, ref RB_0);
         return RB_0;
     }
 
@@ -303,7 +308,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
     /// Re-encodes raw address bytes with the network's prefix. The output must match the addresses
     /// the chain expects in the sign document.
     /// </summary>
-    static string Encode(byte[] A_0, bool A_1) => Bech32.x(A_1 ? "tbnb" : "bnb", A_0);
+    static string Encode(byte[] A_0, bool A_1) => Bech32.Encode(A_1 ? "tbnb" : "bnb", A_0);
 
     [ProtoContract, Serializable, Preserve(AllMembers = true)]
     public class TradeOrder2 : IExtensibleMessage
@@ -333,8 +338,8 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         public long Timeinforce { get; set; }
 
         private ExtensionObject extensionObject;
-        ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-            => ExtensionHelper.e(ref extensionObject, createIfMissing);
+        ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+            => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
     }
 
     [ProtoContract, Serializable, Preserve(AllMembers = true)]
@@ -350,8 +355,8 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         public string Refid { get; set; } = "";
 
         private ExtensionObject extensionObject;
-        ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-            => ExtensionHelper.e(ref extensionObject, createIfMissing);
+        ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+            => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
     }
 
     [ProtoContract, Serializable, Preserve(AllMembers = true)]
@@ -373,8 +378,8 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
             public List<Coin> Coins { get; } = new List<Coin>();
 
             private ExtensionObject extensionObject;
-            ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-                => ExtensionHelper.e(ref extensionObject, createIfMissing);
+            ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+                => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
         }
 
         [ProtoContract, Serializable, Preserve(AllMembers = true)]
@@ -387,8 +392,8 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
             public List<Coin> Coins { get; } = new List<Coin>();
 
             private ExtensionObject extensionObject;
-            ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-                => ExtensionHelper.e(ref extensionObject, createIfMissing);
+            ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+                => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
         }
 
         [ProtoContract, Serializable, Preserve(AllMembers = true)]
@@ -401,13 +406,13 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
             public long Amount { get; set; }
 
             private ExtensionObject extensionObject;
-            ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-                => ExtensionHelper.e(ref extensionObject, createIfMissing);
+            ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+                => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
         }
 
         private ExtensionObject extensionObject;
-        ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-            => ExtensionHelper.e(ref extensionObject, createIfMissing);
+        ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+            => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
     }
 
     [ProtoContract, Serializable, Preserve(AllMembers = true)]
@@ -423,8 +428,8 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         public long Amount { get; set; }
 
         private ExtensionObject extensionObject;
-        ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-            => ExtensionHelper.e(ref extensionObject, createIfMissing);
+        ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+            => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
     }
 
     [ProtoContract, Serializable, Preserve(AllMembers = true)]
@@ -440,8 +445,8 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         public long Amount { get; set; }
 
         private ExtensionObject extensionObject;
-        ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-            => ExtensionHelper.e(ref extensionObject, createIfMissing);
+        ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+            => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
     }
 
     [ProtoContract, Serializable, Preserve(AllMembers = true)]
@@ -481,60 +486,60 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         {
             // Returns null unless field number 8 is the body currently stored. The encoders rely
             // on this null check to pick the body type.
-            get => body.e(8) ? (TradeOrder2)body.e : null;
+            get => body.Is(8) ? (TradeOrder2)body.Object : null;
             set => body = new OneOfUnion(8, value);
         }
 
         [ProtoMember(9, Name = @"cancel_TradeOrder")]
         public CancelTradeOrder2 CancelTradeOrder
         {
-            get => body.e(9) ? (CancelTradeOrder2)body.e : null;
+            get => body.Is(9) ? (CancelTradeOrder2)body.Object : null;
             set => body = new OneOfUnion(9, value);
         }
 
         [ProtoMember(10, Name = @"send_order")]
         public SendMsg SendOrder
         {
-            get => body.e(10) ? (SendMsg)body.e : null;
+            get => body.Is(10) ? (SendMsg)body.Object : null;
             set => body = new OneOfUnion(10, value);
         }
 
         [ProtoMember(11, Name = @"freeze_order")]
         public FreezeOrder2 FreezeOrder
         {
-            get => body.e(11) ? (FreezeOrder2)body.e : null;
+            get => body.Is(11) ? (FreezeOrder2)body.Object : null;
             set => body = new OneOfUnion(11, value);
         }
 
         [ProtoMember(12, Name = @"unfreeze_order")]
         public UnfreezeOrder2 UnfreezeOrder
         {
-            get => body.e(12) ? (UnfreezeOrder2)body.e : null;
+            get => body.Is(12) ? (UnfreezeOrder2)body.Object : null;
             set => body = new OneOfUnion(12, value);
         }
 
         private ExtensionObject extensionObject;
-        ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-            => ExtensionHelper.e(ref extensionObject, createIfMissing);
+        ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+            => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
 
         /// <summary>
         /// The ShouldSerialize methods keep protobuf-net from writing the body fields that are not
         /// the active one.
         /// </summary>
-        public bool ShouldSerializeTradeOrder() => body.e(8);
-        public void ResetTradeOrder() => OneOfUnion.e(ref body, 8);
+        public bool ShouldSerializeTradeOrder() => body.Is(8);
+        public void ResetTradeOrder() => OneOfUnion.Reset(ref body, 8);
 
-        public bool ShouldSerializeCancelTradeOrder() => body.e(9);
-        public void ResetCancelTradeOrder() => OneOfUnion.e(ref body, 9);
+        public bool ShouldSerializeCancelTradeOrder() => body.Is(9);
+        public void ResetCancelTradeOrder() => OneOfUnion.Reset(ref body, 9);
 
-        public bool ShouldSerializeSendOrder() => body.e(10);
-        public void ResetSendOrder() => OneOfUnion.e(ref body, 10);
+        public bool ShouldSerializeSendOrder() => body.Is(10);
+        public void ResetSendOrder() => OneOfUnion.Reset(ref body, 10);
 
-        public bool ShouldSerializeFreezeOrder() => body.e(11);
-        public void ResetFreezeOrder() => OneOfUnion.e(ref body, 11);
+        public bool ShouldSerializeFreezeOrder() => body.Is(11);
+        public void ResetFreezeOrder() => OneOfUnion.Reset(ref body, 11);
 
-        public bool ShouldSerializeUnfreezeOrder() => body.e(12);
-        public void ResetUnfreezeOrder() => OneOfUnion.e(ref body, 12);
+        public bool ShouldSerializeUnfreezeOrder() => body.Is(12);
+        public void ResetUnfreezeOrder() => OneOfUnion.Reset(ref body, 12);
     }
 
     [ProtoContract, Serializable, Preserve(AllMembers = true)]
@@ -560,8 +565,8 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         public byte[] Data { get; set; }
 
         private ExtensionObject extensionObject;
-        ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-            => ExtensionHelper.e(ref extensionObject, createIfMissing);
+        ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+            => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
     }
 
     [ProtoContract, Serializable, Preserve(AllMembers = true)]
@@ -587,12 +592,12 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         public class SignatureExtension : IExtensibleMessage
         {
             private ExtensionObject extensionObject;
-            ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-                => ExtensionHelper.e(ref extensionObject, createIfMissing);
+            ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+                => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
         }
 
         private ExtensionObject extensionObject;
-        ExtensionObject IExtensibleMessage.e(bool createIfMissing)
-            => ExtensionHelper.e(ref extensionObject, createIfMissing);
+        ExtensionObject IExtensibleMessage.GetExtensionObject(bool createIfMissing)
+            => ExtensionHelper.GetExtensionObject(ref extensionObject, createIfMissing);
     }
 }

@@ -48,7 +48,7 @@ public class Encryptor : ScriptType, IKeyType
 
             byte[] signature = new byte[64];
             byte[] publicKey = new byte[32];
-            if (!NativeWalletMethods.WalletSignEd25519(ByteStreamExtensions.GetHandle(key), key.UsesExtendedKey(), message, (UIntPtr)(ulong)message.Length, signature, publicKey))
+            if (!NativeWalletMethods.WalletSignEd25519(ByteStreamExtensions.GetHandle(key), key.HasHandle, message, (UIntPtr)(ulong)message.Length, signature, publicKey))
             {
                 // A failed native signature ends the call through a thrown error, so no unsigned
                 // bytes are returned.

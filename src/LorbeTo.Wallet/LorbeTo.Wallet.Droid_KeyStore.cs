@@ -7,7 +7,19 @@ public class CryptoContext : ICryptoContext
 {
 	private readonly INetworkSettings m_NetworkSettings;
 	private readonly IEntropySource m_EntropySource;
-	private static readonly Dictionary<object, object> s_Formats;
+	private static readonly Dictionary<object, object> s_Formats = new Dictionary<object, object>();
+
+	static CryptoContext()
+	{
+		var extendedKeyFormat = new ExtendedKeyFormat();
+		var extendedPublicKeyFormat = new ExtendedPublicKeyFormat();
+		Register(FormatKeys.Keystore, new KeystoreFormat());
+		Register(FormatKeys.Bip38, new Base58Format());
+		Register(FormatKeys.ExtendedPrivateKey, extendedKeyFormat);
+		Register(FormatKeys.KeyText, extendedKeyFormat);
+		Register(FormatKeys.ExtendedPublicKey, extendedPublicKeyFormat);
+		Register(FormatKeys.PublicKey, extendedPublicKeyFormat);
+	}
 
 	[PreserveAttribute(Conditional = true)]
 	public CryptoContext(INetworkSettings networkSettings, IEntropySource entropySource)
@@ -423,7 +435,7 @@ public class CryptoContext : ICryptoContext
 			}
 
 			IntPtr handle;
-			using (var buffer = BufferFactory.Create<byte>(bytes))
+			using (var buffer = BufferFactory.Create<byte>(bytes, false))
 			{
 				bool isPrivate;
 				handle = NativeGuard.EnsureValid(NativeWalletMethods.Bip32Deserialize(ByteStreamExtensions.GetByteHandle(buffer), out isPrivate), WalletErrorCode.ErrorCode17);

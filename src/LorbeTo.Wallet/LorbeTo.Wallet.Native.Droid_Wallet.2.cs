@@ -119,7 +119,7 @@ public abstract class NativeKeyBase<T> : IKey<T>, IKeyOperations, IDisposable, I
 	{
 		var nativeBuffer = new NativeBuffer(this.CreateHandle());
 		System.GC.SuppressFinalize(nativeBuffer);
-		var bytes = new byte[nativeBuffer.Count];
+		var bytes = new byte[nativeBuffer.Length];
 		for (var i = 0; i < bytes.Length; i++)
 		{
 			bytes[i] = nativeBuffer.GetAt(i);

@@ -159,7 +159,7 @@ public class TransactionBuilder : PublicKeyType, IKeyType
 
             // With a handle, each input gets its own derived key, chosen by its coinbase flag and
             // output index; that key is disposed right after signing.
-            if (keys.HasHandle())
+            if (keys.HasHandle)
             {
                 using (IKeyOperations derivedKey = CharsetValidator.DeriveKey(keys, input.IsCoinbase, input.OutputIndex))
                 {
@@ -176,7 +176,7 @@ public class TransactionBuilder : PublicKeyType, IKeyType
             input.Signature = Script.Create(signed, publicKey).ToBytes();
         }
 
-        return Task.FromResult(Hex.ToHexString(Sign(spec, nonce, inputEntries, outputEntries, null, SerializationFlags.None), false));
+        return Task.FromResult(Hex.Encode(Sign(spec, nonce, inputEntries, outputEntries, null, SerializationFlags.None), false));
     }
 
     /// <summary>
@@ -199,7 +199,7 @@ public class TransactionBuilder : PublicKeyType, IKeyType
         byte[] compressedKey = new byte[33];
         UIntPtr signed;
 
-        if (!NativeWalletMethods.BtcSignTransaction(keys.GetHandle(), keys.HasHandle(), hash, result, compressedKey, out signed))
+        if (!NativeWalletMethods.BtcSignTransaction(keys.GetHandle(), keys.HasHandle, hash, result, compressedKey, out signed))
         {
             NativeGuard.ThrowForErrorCode(WalletErrorCode.ErrorCode22);
         }
@@ -208,13 +208,13 @@ public class TransactionBuilder : PublicKeyType, IKeyType
 
         // Uncompressed keys need the 33-byte compressed key expanded so the public key in the
         // script matches the key's form.
-        if (keys.IsCompressed())
+        if (keys.IsCompressed)
         {
             publicKey = compressedKey;
         }
         else
         {
-            using (IBuffer<byte> compressed = BufferFactory.Create<byte>(compressedKey))
+            using (IBuffer<byte> compressed = BufferFactory.Create<byte>(compressedKey, false))
             {
                 using (IBuffer<byte> decompressed = BufferFactory2.BytesFromHandle(NativeGuard.EnsureValid(NativeWalletMethods.EcPublicKeyDecompress(compressed.GetByteHandle()), WalletErrorCode.ErrorCode12)))
                 {
@@ -253,7 +253,7 @@ public class TransactionBuilder : PublicKeyType, IKeyType
                 {
                     // The input address is hex; its bytes are reversed before writing, so the hex
                     // is in reverse byte order from the serialized form.
-                    byte[] idBytes = Hex.FromHexString(input.Address);
+                    byte[] idBytes = Hex.Decode(input.Address);
                     Array.Reverse(idBytes);
                     writer.Write(idBytes);
                     writer.Write(Convert.ToUInt32(input.Confirmations));
