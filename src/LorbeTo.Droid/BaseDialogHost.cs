@@ -17,6 +17,8 @@ public abstract class BaseDialogHost : Java.Lang.Object, IConnectable, IBindable
     private object _dataContext;
     private EventHandler _dismiss;
 
+    public event EventHandler StateChanged { add { AddStateChanged(value); } remove { RemoveStateChanged(value); } }
+
     #endregion
 
     #region Properties
@@ -68,7 +70,7 @@ public abstract class BaseDialogHost : Java.Lang.Object, IConnectable, IBindable
     public virtual void OnDismiss(IDialogInterface dialog)
     {
         _dismiss?.Invoke(this, EventArgs.Empty);
-        ContextHelpers.e(DialogView, true, true, true);
+        ContextHelpers.TryRemoveDialogView(DialogView, true, true, true);
         DialogView = null;
     }
 
@@ -86,14 +88,14 @@ public abstract class BaseDialogHost : Java.Lang.Object, IConnectable, IBindable
         {
             var activity = (ActivityHost) await SvgViewExtensions.GetOrWaitCurrentActivityAsync();
             var builder = new AlertDialog.Builder(activity);
-            DialogView = ContextHelpers.e(activity).Inflate(LayoutResourceId, null);
+            DialogView = ContextHelpers.GetLayoutInflater(activity).Inflate(LayoutResourceId, null);
             // Not cancelable, so the dialog closes only through Disconnect or an explicit dismiss
             // from its content.
             builder
                 .SetView(DialogView)
                 .SetOnDismissListener(this)
                 .SetCancelable(false);
-            BindingHelpers.e<View>(DialogView, DataContext);
+            BindingHelpers.AddBindingsFromView(DialogView, DataContext);
             Dialog = CreateDialog(builder);
             // The window flags must be set after Create and before Show, because Dialog.Window
             // only exists once the dialog is created.

@@ -3,6 +3,16 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using e6u = IKeyOperations;
+using e9z = Base58AddressSpec;
+using e6v = TransactionInput;
+using e66 = TransactionOutput;
+using e9o = HdKeyEntry;
+using eyh = Hex;
+using ey5 = ScriptCleaner;
+using eyu = Script;
+using ehd = ICoinSpec;
+using vk = DebugLog;
 
 public static class BitcoinTransactionBuilder
 {
@@ -15,22 +25,22 @@ public static class BitcoinTransactionBuilder
         foreach (DerivedOutput output in derivedOutputs)
         {
             uint[] indices = output.ToPathIndices();
-            SetScript(client.el1(indices), wallet, output);
-            paths.Add(((e9w<e9z, ey2>)client).e + output.ToPathString());
+            SetScript(client.DeriveAddress(indices), wallet, output);
+            paths.Add(client.Path + output.ToPathString());
         }
         // The first path is taken here but never used afterwards.
         string text = paths[0];
         byte[] array = SerializeTransaction(wallet, derivedOutputs, txInputs, null, SigHashType.Default);
-        string text2 = eyh.e(array, false);
-        vk.e("TXN BTC: " + text2);
+        string text2 = eyh.Encode(array, false);
+        vk.Write("TXN BTC: " + text2);
         // The paths list lines up with derivedOutputs by position, one key path per spent coin.
-        string result = eyh.e(await x6.e(0, array, paths, null).ConfigureAwait(false), false);
+        string result = eyh.Encode(await x6.e(0, array, paths, null).ConfigureAwait(false), false);
         return result;
     }
 
     private static void SetScript(string address, e9z wallet, DerivedOutput output)
     {
-        byte[] array = ey5.e(eyu.e(wallet, address).e(), 171);
+        byte[] array = ey5.RemoveOpCode(eyu.Create(wallet, address).ToBytes(), 171);
         output.Script = array;
     }
 
@@ -41,11 +51,11 @@ public static class BitcoinTransactionBuilder
         {
             using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
             {
-                binaryWriter.Write(Convert.ToUInt32(wallet.x()));
+                binaryWriter.Write(Convert.ToUInt32(wallet.Version));
                 ByteStreamExtensions.WriteVarInt(binaryWriter, (long)outputs.Count);
                 foreach (DerivedOutput output in outputs)
                 {
-                    byte[] array = eyh.e(output.Address);
+                    byte[] array = eyh.Decode(output.Address);
                     // The hex id is reversed before it is written, so the bytes go out in the
                     // opposite order from the string.
                     Array.Reverse(array);
@@ -77,7 +87,7 @@ public static class BitcoinTransactionBuilder
                     {
                         // A target without a script gets one built from its id string, and the
                         // result is cached on the object so later calls reuse it.
-                        input.Script = eyu.e(wallet, input.Txid).e();
+                        input.Script = eyu.Create(wallet, input.Txid).ToBytes();
                     }
                     ByteStreamExtensions.WriteVarInt(binaryWriter, (long)input.Script.Length);
                     binaryWriter.Write(input.Script);
@@ -102,9 +112,9 @@ public static class BitcoinTransactionBuilder
         {
             // The scale is ten to the power of the wallet's decimal count. With 8 decimals, 0.015
             // becomes 1,500,000. The cast to long truncates any finer fraction.
-            decimal num = (decimal)Math.Pow(10.0, (double)((ehd)addressSpec).jw());
-            this.Txid = source.ell();
-            this.Amount = (long)(source.ela() * num);
+            decimal num = (decimal)Math.Pow(10.0, (double)((ehd)addressSpec).Decimals);
+            this.Txid = source.Name;
+            this.Amount = (long)(source.Amount * num);
         }
 
         public readonly string Txid;
@@ -126,11 +136,11 @@ public static class BitcoinTransactionBuilder
     {
         public DerivedOutput(e66 source)
         {
-            this.Address = source.e();
-            this.Index = source.e();
-            this.IsChange = source.e();
-            this.ScriptType = source.e();
-            this.Value = source.e();
+            this.Address = source.Address;
+            this.Index = source.OutputIndex;
+            this.IsChange = source.IsCoinbase;
+            this.ScriptType = source.Confirmations;
+            this.Value = source.Value;
             this.Script = new byte[0];
         }
 

@@ -76,12 +76,12 @@ public class CancelableNavigationHandler : PageHandlerBase<IConnectable>
 
     protected override void Subscribe(IConnectable connectable, CallContext context)
     {
-        connectable.AddStateChanged(OnStateChanged);
+        connectable.StateChanged += OnStateChanged;
     }
 
     protected override void Unsubscribe(IConnectable connectable)
     {
-        connectable.RemoveStateChanged(OnStateChanged);
+        connectable.StateChanged -= OnStateChanged;
     }
 
     protected override void Release(IConnectable connectable)

@@ -80,7 +80,7 @@ public sealed partial class EthereumWallet : AccountBase, PrivateKeyType, IKeyTy
     {
         // With SkipSetup set to true the native store is opened as is; a missing resolver or the
         // default false runs setup.
-        return Task.FromResult(new Optional<WalletAction>(resolver != null && resolver.GetValue<bool>(ServiceTokens.SkipSetup, false, false)
+        return Task.FromResult(new Optional<WalletAction>(resolver != null && resolver.Resolve<bool>(ServiceTokens.SkipSetup, false, false)
             ? WalletAction.FromTask(EthereumNative.OpenAsync)
             : WalletAction.FromTask(EthereumNative.SetupAsync)));
     }
@@ -191,7 +191,7 @@ public sealed partial class EthereumWallet : AccountBase, PrivateKeyType, IKeyTy
         var entry = GetKeyEntries().OfType<HdKeyEntry>().First(e => e.Supports(Base58AddressSpec.Default));
         // Two zero components, so both sides derive the address at path 0/0 before comparing.
         var path = new uint[2];
-        if (entry.DeriveAddress(path) != key.Derive(path).ToAddressString(Base58AddressSpec.Default))
+        if (entry.DeriveAddress(path) != key.ApplyTweak(path).ToAddressString(Base58AddressSpec.Default))
         {
             throw WalletException.Create(ErrorReporter.Format(AppStrings.AccountMismatch(), new object[] { entry.FindAddress(Base58AddressSpec.Default, AddressFormat.Default)?.GetValue() }));
         }
@@ -261,7 +261,7 @@ public sealed partial class EthereumWallet : AccountBase, PrivateKeyType, IKeyTy
         /// Parameterless constructor for the serializer; Preserve keeps the linker from stripping
         /// it.
         /// </summary>
-        [Preserve]
+        [LorbeTo.Preserve]
         public SavedState()
         {
         }
@@ -283,7 +283,7 @@ public sealed partial class EthereumWallet : AccountBase, PrivateKeyType, IKeyTy
                 ErrorReporter.GetService<INetworkService>(provider),
                 Id,
                 Name,
-                NetworkKind.Mainnet.ToValue(),
+                (int)NetworkKind.MainNet,
                 Version <= 6,
                 Address,
                 Index);

@@ -147,7 +147,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
         {
             if (InflatedView != null)
             {
-                if (!SvgViewExtensions.IsAlive(InflatedView) || (ContextHelpers.e(InflatedView.Context)?.IsDestroyed ?? false))
+                if (!SvgViewExtensions.IsAlive(InflatedView) || (ContextHelpers.GetActivity(InflatedView.Context)?.IsDestroyed ?? false))
                 {
                     InflatedView = null;
                     InflateView();
@@ -161,7 +161,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
     public Activity GetActivity()
     {
         // Prefers the activity set explicitly, then falls back to the two helper lookups.
-        return _currentActivity ?? ActivityHost.e() ?? ContextHelpers.e();
+        return _currentActivity ?? ActivityHost.e() ?? ContextHelpers.GetCurrentActivity();
     }
 
     public void SetActivity(Activity activity)
@@ -199,7 +199,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
 
     public void OnDismissRequested(CallContext context)
     {
-        ContextHelpers.e(InflatedView, true, true, true);
+        ContextHelpers.TryRemoveDialogView(InflatedView, true, true, true);
     }
 
     #endregion
@@ -273,7 +273,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
 
         if (!SvgViewExtensions.IsAlive(InflatedView))
             return;
-        Activity activity = ContextHelpers.e(InflatedView.Context);
+        Activity activity = ContextHelpers.GetActivity(InflatedView.Context);
         if (activity == null)
             return;
         // The secure flag is set on the activity window both ways, because the window is shared by
@@ -317,9 +317,9 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
         // Inflated without a parent. The binding context is cleared first so nothing inherited
         // reaches the new view, then the activity and data context are attached.
         InflatedView = GetActivity().LayoutInflater.Inflate(GetItemLayoutId(), null);
-        BindingHelpers.e<View>(InflatedView, null);
-        BindingHelpers.e<object, object>(InflatedView, BindingTargets.e.x, GetActivity());
-        BindingHelpers.e<View>(InflatedView, DataContext);
+        BindingHelpers.AddBindingsFromView(InflatedView, null);
+        BindingHelpers.SetValue<object, object>(InflatedView, BindingTargets.e.x, GetActivity());
+        BindingHelpers.AddBindingsFromView(InflatedView, DataContext);
 
         if (DataContext is ListContext)
         {
@@ -341,7 +341,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
             {
                 // Binds the tab layout's parent now, because SetupScreenAsync later moves it into
                 // the app bar.
-                BindingHelpers.e<object, object>(_tabLayout, BindingTargets.e.x, _tabLayout.Parent);
+                BindingHelpers.SetValue<object, object>(_tabLayout, BindingTargets.e.x, _tabLayout.Parent);
                 ViewPager vp = InflatedView?.FindViewById<ViewPager>(2131230990);
                 if (vp != null)
                     _tabLayout.SetupWithViewPager(vp, true);
@@ -357,7 +357,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
         // is cleared from the target view.
         if (FocusViewId == 0)
         {
-            SvgViewExtensions.HideSoftKeyboard(ContextHelpers.e(InflatedView.Context));
+            SvgViewExtensions.HideSoftKeyboard(ContextHelpers.GetActivity(InflatedView.Context));
             return;
         }
         if (SvgViewExtensions.IsAlive(InflatedView))
@@ -370,7 +370,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
             return;
         if (FocusViewId == 0)
         {
-            SvgViewExtensions.ShowSoftKeyboard(ContextHelpers.e(InflatedView.Context));
+            SvgViewExtensions.ShowSoftKeyboard(ContextHelpers.GetActivity(InflatedView.Context));
             return;
         }
         if (!SvgViewExtensions.IsAlive(InflatedView))
@@ -395,7 +395,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
         if (search != null && SvgViewExtensions.IsAlive(InflatedView))
         {
             // An empty search text focuses the input; otherwise the other view takes focus.
-            if (string.IsNullOrEmpty(search.x()))
+            if (string.IsNullOrEmpty(search.SearchText))
                 InflatedView.FindViewById(2131230796)?.RequestFocus();
             else
                 InflatedView.FindViewById(2131230921)?.RequestFocus();

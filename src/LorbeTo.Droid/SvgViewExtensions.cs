@@ -486,7 +486,7 @@ public static partial class SvgViewExtensions
 		if (item == null)
 			return true;
 
-		return ErrorReporter.IsNullOrEmpty(item.ExportedPrivateKey);
+		return CollectionHelper.IsNullOrEmpty(item.ExportedPrivateKey);
 	}
 
 	public static void UnderlineText(this TextView textView, string text)

@@ -1,0 +1,443 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Android.App;
+using Android.Content;
+
+public interface IWebViewHandle
+{
+}
+
+public interface IViewModelHolder<T>
+{
+    object GetContent();
+
+    IEnumerable<T> GetRestoreItems();
+}
+
+public class ViewModelItem<T>
+{
+}
+
+public interface ICommandSource
+{
+    ICommand BackCommand { get; }
+}
+
+public sealed class StateKey<T>
+{
+    public StateKey(string key, bool isSerializable)
+    {
+        Key = key;
+    }
+
+    public string Key { get; }
+
+    public static string ToKey(StateKey<T> key)
+    {
+        return key.Key;
+    }
+}
+
+public sealed class PageState
+{
+    private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+    public bool Contains(string key)
+    {
+        lock (_values)
+            return _values.ContainsKey(key);
+    }
+
+    public void Set<T>(StateKey<T> key, T value)
+    {
+        lock (_values)
+            _values[key.Key] = value;
+    }
+}
+
+public sealed class PageContext
+{
+    private readonly PageState _state = new PageState();
+
+    public PageState GetState()
+    {
+        return _state;
+    }
+}
+
+public abstract class PageBase : NotifyBase, IWebViewHandle, IDisposable
+{
+    private readonly PageContext _context = new PageContext();
+    private int _busyCount;
+    private bool _disposed;
+
+    public bool IsBusy => _busyCount > 0;
+
+    public object BusyInfo { get; private set; }
+
+    public PageContext GetContext()
+    {
+        return _context;
+    }
+
+    public bool IsDisposed()
+    {
+        return _disposed;
+    }
+
+    public Subscription ShowProgress(object info)
+    {
+        Interlocked.Increment(ref _busyCount);
+        BusyInfo = info;
+        OnPropertyChanged(nameof(IsBusy));
+        return new Subscription(() =>
+        {
+            if (Interlocked.Decrement(ref _busyCount) == 0)
+                BusyInfo = null;
+            OnPropertyChanged(nameof(IsBusy));
+        });
+    }
+
+    public virtual void Dispose()
+    {
+        _disposed = true;
+    }
+}
+
+public class ResumablePage : PageBase, ICommandSource
+{
+    public bool UseFingerprint { get; set; }
+
+    public ICommand BackCommand { get; set; }
+
+    public bool Resumed { get; set; } = true;
+
+    public bool IsResumed()
+    {
+        return Resumed;
+    }
+}
+
+public class ExemptScreenContext : PageBase
+{
+}
+
+public sealed class SelectionContext : PageBase
+{
+    public ICommand SelectItemCommand { get; set; }
+}
+
+public sealed class CallContext
+{
+    private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+
+    public CallContext(object source)
+    {
+        Source = source;
+    }
+
+    public object Source { get; }
+
+    public T GetCommandParameter<T>(string key)
+    {
+        return _parameters.TryGetValue(key, out object value) && value is T typed ? typed : default(T);
+    }
+}
+
+public static class NavigationKeys
+{
+    public const string AddingHeader = "AddingHeader";
+}
+
+public sealed class ViewMappingItem
+{
+    public ViewMappingItem(Type viewModelType, Type viewType, string name, Uri uri)
+    {
+        ViewModelType = viewModelType;
+        ViewType = viewType;
+        Name = name ?? "";
+        Uri = uri;
+    }
+
+    public Type ViewModelType { get; }
+
+    public Type ViewType { get; }
+
+    public string Name { get; }
+
+    public Uri Uri { get; }
+}
+
+public interface IViewMappingProvider
+{
+    void AddMapping(ViewMappingItem item);
+
+    ViewMappingItem FindMapping(Type viewModelType, string name);
+}
+
+public sealed class ViewMappingProvider : IViewMappingProvider
+{
+    private readonly Dictionary<(Type, string), ViewMappingItem> _items = new Dictionary<(Type, string), ViewMappingItem>();
+
+    public void AddMapping(ViewMappingItem item)
+    {
+        lock (_items)
+            _items[(item.ViewModelType, item.Name)] = item;
+    }
+
+    public ViewMappingItem FindMapping(Type viewModelType, string name)
+    {
+        lock (_items)
+        {
+            for (Type type = viewModelType; type != null; type = type.BaseType)
+            {
+                if (_items.TryGetValue((type, name ?? ""), out var item))
+                    return item;
+            }
+            return null;
+        }
+    }
+}
+
+public interface IViewModelProvider
+{
+    IWebViewHandle GetViewModel(Type viewModelType);
+}
+
+public sealed class ViewModelProvider : IViewModelProvider
+{
+    private readonly PageOptions _options;
+    private readonly ServiceContainer _container;
+
+    public ViewModelProvider(PageOptions options, ServiceContainer container)
+    {
+        _options = options;
+        _container = container;
+    }
+
+    public IWebViewHandle GetViewModel(Type viewModelType)
+    {
+        return (IWebViewHandle)_container.Create(viewModelType);
+    }
+}
+
+public interface IViewPresenter
+{
+    void Show(object view, IWebViewHandle viewModel);
+}
+
+public sealed class ViewManager : IViewPresenter
+{
+    public void Show(object view, IWebViewHandle viewModel)
+    {
+        if (view is IConnectable connectable)
+        {
+            connectable.Connect();
+            return;
+        }
+        Activity activity = ContextHelpers.GetCurrentActivity();
+        var frame = activity?.FindViewById<Android.Views.ViewGroup>(Resource.Id.content_frame);
+        var content = (view as IViewBindable)?.ContentView;
+        if (frame == null || content == null)
+            throw new InvalidOperationException("No screen to show " + viewModel.GetType().Name + " in.");
+        frame.RemoveAllViews();
+        frame.AddView(content);
+    }
+}
+
+public static class PageNavigator
+{
+    public static void Navigate(IWebViewHandle viewModel, object parameter, string name = "")
+    {
+        ViewMappingItem item = Dispatcher.Resolve<IViewMappingProvider>().FindMapping(viewModel.GetType(), name);
+        if (item == null)
+            throw new InvalidOperationException("No view is mapped to " + viewModel.GetType().Name + ".");
+        if (typeof(Activity).IsAssignableFrom(item.ViewType))
+        {
+            Context context = (Context)ContextHelpers.GetCurrentActivity() ?? Application.Context;
+            var intent = new Intent(context, item.ViewType);
+            intent.PutExtra(ActivityHost.ViewModelIdExtra, PageStateStore.Put(viewModel));
+            context.StartActivity(intent);
+            return;
+        }
+        object view = ((ServiceContainer)Dispatcher.Container).Create(item.ViewType);
+        ReflectionRegistry.GetSetter(item.ViewType, "DataContext")(view, viewModel);
+        Dispatcher.Resolve<IViewPresenter>().Show(view, viewModel);
+    }
+
+    public static void Close(IWebViewHandle viewModel, object parameter)
+    {
+        throw new NotImplementedException();
+    }
+}
+
+public sealed class PageStateStore
+{
+    private static readonly Dictionary<string, object> Pending = new Dictionary<string, object>();
+
+    public static string Put(object viewModel)
+    {
+        string id = Guid.NewGuid().ToString("N");
+        lock (Pending)
+            Pending[id] = viewModel;
+        return id;
+    }
+
+    public static object Take(string id)
+    {
+        lock (Pending)
+        {
+            Pending.Remove(id, out object viewModel);
+            return viewModel;
+        }
+    }
+}
+
+public sealed class PageOptions
+{
+}
+
+public sealed class PageFactory
+{
+    public PageFactory(IViewMappingProvider mappings)
+    {
+        Mappings = mappings;
+    }
+
+    public IViewMappingProvider Mappings { get; }
+}
+
+public interface IOperationManager
+{
+}
+
+public interface IOperationCallbackManager
+{
+}
+
+public sealed class NavigationService : IOperationManager, IOperationCallbackManager
+{
+}
+
+public sealed class NavigationDispatcher
+{
+    public NavigationDispatcher(IOperationManager operations)
+    {
+    }
+}
+
+public sealed class NavigationPresenter
+{
+    public NavigationPresenter(IViewPresenter presenter, IOperationManager operations, PageStateStore store)
+    {
+    }
+}
+
+public sealed class NavigationProvider
+{
+    public NavigationProvider(ServiceContainer container, IViewPresenter presenter, PageStateStore store)
+    {
+    }
+}
+
+public sealed class NavigationCoordinator
+{
+    public NavigationCoordinator(IOperationCallbackManager callbacks, ServiceContainer container, IViewPresenter presenter, NavigationService navigation, IViewModelProvider viewModels, PageFactory pages, PageOptions options)
+    {
+    }
+}
+
+public sealed class PageLocator
+{
+    public PageLocator(PageFactory pages)
+    {
+    }
+}
+
+public class PageLoader : PageBase
+{
+}
+
+public abstract class PageHandlerBase<TView> where TView : class
+{
+    private PageBase _page;
+
+    protected PageHandlerBase(ServiceContainer container, NavigationService navigationService, PageStateStore stateStore, PageFactory pageFactory, PageOptions options)
+    {
+    }
+
+    protected PageBase GetPage()
+    {
+        return _page;
+    }
+
+    protected virtual Task<bool> HandleBackPressed(CallContext context)
+    {
+        return CompletedTask.False;
+    }
+
+    protected abstract void ApplyState(TView view, bool value, CallContext context);
+
+    protected abstract bool CanNavigate(TView view, CallContext context);
+
+    protected abstract void Subscribe(TView view, CallContext context);
+
+    protected abstract void Unsubscribe(TView view);
+
+    protected abstract void Release(TView view);
+
+    protected void OnStateChanged(object sender, EventArgs e)
+    {
+        throw new NotImplementedException();
+    }
+}
+
+public interface IIntentRouter
+{
+    IList<IWebViewHandle> GetUrlProcessorServices(Intent intent);
+}
+
+public sealed class IntentRouter : IIntentRouter
+{
+    public IList<IWebViewHandle> GetUrlProcessorServices(Intent intent)
+    {
+        if (intent?.Data == null)
+            return Array.Empty<IWebViewHandle>();
+        throw new NotImplementedException();
+    }
+}
+
+public sealed class ActivityLifecycleMessage
+{
+}
+
+public sealed class BackButtonMessage
+{
+}
+
+public sealed class LoadEvent
+{
+}
+
+public sealed class ReadyEvent
+{
+}
+
+public sealed class ScrollEvent
+{
+    private readonly int _position;
+
+    public ScrollEvent(int position)
+    {
+        _position = position;
+    }
+
+    public int e()
+    {
+        return _position;
+    }
+}
