@@ -14,7 +14,8 @@ namespace Plugin.Connectivity
 {
     public static class CrossConnectivity
     {
-        public static Abstractions.IConnectivity Current { get; } = new MachineConnectivity();
+        // A test may put its own state in.
+        public static Abstractions.IConnectivity Current { get; set; } = new MachineConnectivity();
 
         sealed class MachineConnectivity : Abstractions.IConnectivity
         {

@@ -57,7 +57,7 @@ public static class EthereumNative
         }
     }
 
-    internal static IKeyOperations Derive(string path) => s_context.DeriveChild(BufferFactory.Create<byte>(Seed, true), path, null, DerivationMode.Secp256k1);
+    internal static IKeyOperations Derive(string path) => s_context.DeriveChild(BufferFactory.Create<byte>(Seed, false), path, null, DerivationMode.Secp256k1);
 
     static IKeyOperations Key(long handle)
     {

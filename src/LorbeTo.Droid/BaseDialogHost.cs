@@ -57,7 +57,7 @@ public abstract class BaseDialogHost : Java.Lang.Object, IConnectable, IBindable
     /// Screens whose data context is ExemptScreenContext may be captured; every other dialog window
     /// gets the secure flag.
     /// </summary>
-    protected virtual bool AllowsScreenCapture => !(DataContext is ExemptScreenContext);
+    protected virtual bool AllowsScreenCapture => DataContext is ExemptScreenContext;
 
     #endregion
 

@@ -64,6 +64,7 @@ public static partial class Resource
         public const int eleven_page = 2131361889;
         public const int ten_page = 2131361890;
         public const int list_content_row = 2131361891;
+        public const int coin_item_row = 2131361892;
         public const int list_busy_row = 2131361893;
         public const int input_field_page = 2131361907;
         public const int search_field_page = 2131361908;

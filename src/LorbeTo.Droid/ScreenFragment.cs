@@ -195,7 +195,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
             WaitForTransitionAsync();
     }
 
-    protected virtual bool AllowsScreenCapture => !(DataContext is ExemptScreenContext);
+    protected virtual bool AllowsScreenCapture => DataContext is ExemptScreenContext;
 
     public void OnDismissRequested(CallContext context)
     {

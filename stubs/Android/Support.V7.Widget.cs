@@ -96,6 +96,8 @@ public class LinearSnapHelper : Java.Lang.Object
     public void AttachToRecyclerView(RecyclerView recyclerView) => RecyclerView = recyclerView;
 }
 
+public class DefaultItemAnimator : RecyclerView.ItemAnimator { }
+
 public class LinearLayoutManager : RecyclerView.LayoutManager
 {
     public const int Horizontal = 0;
@@ -120,6 +122,8 @@ public class RecyclerView : ViewGroup
     Adapter m_adapter;
     LayoutManager m_layout;
     bool m_layoutPending;
+    ItemAnimator m_animator = new DefaultItemAnimator();
+    readonly List<OnScrollListener> m_scrollListeners = new List<OnScrollListener>();
 
     public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
@@ -134,8 +138,16 @@ public class RecyclerView : ViewGroup
         m_adapter?.m_views.Remove(this);
         m_adapter = adapter;
         adapter?.m_views.Add(this);
+        adapter?.OnAttachedToRecyclerView(this);
         RequestItemsLayout();
     }
+
+    public ViewHolder GetChildViewHolder(View child) => m_holders.FirstOrDefault(h => h.ItemView == child);
+
+    public ItemAnimator GetItemAnimator() => m_animator;
+    public void SetItemAnimator(ItemAnimator animator) => m_animator = animator;
+
+    public void AddOnScrollListener(OnScrollListener listener) => m_scrollListeners.Add(listener);
 
     public LayoutManager GetLayoutManager() => m_layout;
 
@@ -146,6 +158,7 @@ public class RecyclerView : ViewGroup
     {
         if (m_layout != null)
             m_layout.FirstVisiblePosition = position;
+        m_scrollListeners.ForEach(l => l.OnScrolled(this, 0, position));
     }
 
     public void SmoothScrollToPosition(int position) => ScrollToPosition(position);
@@ -195,6 +208,13 @@ public class RecyclerView : ViewGroup
         }
     }
 
+    public abstract class OnScrollListener : Java.Lang.Object
+    {
+        public virtual void OnScrolled(RecyclerView recyclerView, int dx, int dy) { }
+    }
+
+    public class ItemAnimator : Java.Lang.Object { }
+
     public abstract class LayoutManager : Java.Lang.Object
     {
         public int FirstVisiblePosition { get; internal set; }
@@ -212,11 +232,20 @@ public class RecyclerView : ViewGroup
         public virtual void OnViewRecycled(Java.Lang.Object holder) { }
         public virtual void OnViewAttachedToWindow(Java.Lang.Object holder) { }
 
-        // Each change lays the rows out again.
+        public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView) { }
+
+        // Each change lays the rows out again; item changes are kept in Notified ("Inserted 3").
+        public List<string> Notified { get; } = new List<string>();
         public void NotifyDataSetChanged() => m_views.ToList().ForEach(v => v.RequestItemsLayout());
-        public void NotifyItemChanged(int position) => NotifyDataSetChanged();
-        public void NotifyItemInserted(int position) => NotifyDataSetChanged();
-        public void NotifyItemRemoved(int position) => NotifyDataSetChanged();
+        public void NotifyItemChanged(int position) => Notify("Changed", position);
+        public void NotifyItemInserted(int position) => Notify("Inserted", position);
+        public void NotifyItemRemoved(int position) => Notify("Removed", position);
+
+        void Notify(string change, int position)
+        {
+            Notified.Add(change + " " + position);
+            NotifyDataSetChanged();
+        }
     }
 
     public abstract class ViewHolder : Java.Lang.Object

@@ -19,7 +19,7 @@ public class WebView : Android.Widget.FrameLayout
 
     public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-    internal SelnerexMobile.JavaSupport.Interfaces.IWebViewListener Listener { get; set; }
+    public SelnerexMobile.JavaSupport.Interfaces.IWebViewListener Listener { get; internal set; }
 
     public string Url => m_index >= 0 ? m_history[m_index] : null;
     public string Title { get; private set; }

@@ -73,6 +73,8 @@ public sealed class WalletApplication : ServiceProvider
         container.BindToConstant(typeof(ISecureStorage), CreateStorage());
         container.Bind(typeof(ISettingsStore), typeof(ApplicationSettings), true);
         container.Bind(typeof(IAccountStore), typeof(ApplicationSettings), true);
+        container.Bind(typeof(IKeyStorage), typeof(ApplicationSettings), true);
+        container.Bind(typeof(IKeyObserver), typeof(WalletManager), true);
         container.Bind(typeof(IDialogHost), typeof(MessagePresenter), true);
         container.Bind(typeof(IDialogService), typeof(DialogService), true);
         container.Bind(typeof(IAlertService), typeof(MessageBoxService), true);
@@ -90,6 +92,8 @@ public sealed class WalletApplication : ServiceProvider
         container.Bind(typeof(ICryptoContext), typeof(CryptoContext), true);
         _moduleInitializer(new ModuleContext());
         AppBootstrap.RegisterTypeMappings(mappings);
+        mappings.AddMapping(new ViewMappingItem(typeof(DeepLinkViewModel), typeof(ContentFragment), "", null));
+        mappings.AddMapping(new ViewMappingItem(typeof(IVideoViewModel), typeof(VideoActivity), "", null));
         BindingSettings.GetResourceResolver().AddObject("notifications", Notifications.Instance);
     }
 }

@@ -117,6 +117,9 @@ public abstract class ActivityHost : BindableActivity, IActivityView, ActivityRe
             string id = Intent?.GetStringExtra(ViewModelIdExtra);
             DataContext = id != null ? PageStateStore.Take(id) : (this as IDrawerPage)?.ResolveViewModel(new CallContext(this));
         }
+        if (this is IDataBindable<IVideoViewModel> video)
+            video.SetVideoData(DataContext as IVideoViewModel);
+        SetSecureFlag(!(DataContext is ExemptScreenContext));
         if (IsFullscreen)
             Window.AddFlags(WindowManagerFlags.Fullscreen);
         if (_layoutId.HasValue)
@@ -139,6 +142,11 @@ public abstract class ActivityHost : BindableActivity, IActivityView, ActivityRe
     {
         base.SetContentView(layoutResID);
         InitializeViews(layoutResID);
+    }
+
+    public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
+    {
+        PermissionSource?.TrySetResult(grantResults.Length > 0 && grantResults[0] == Android.Content.PM.Permission.Granted);
     }
 
     protected virtual bool InitializeViews(int layoutId)
@@ -258,9 +266,11 @@ public static class ContextHelpers
             (view.Parent as ViewGroup)?.RemoveView(view);
     }
 
+    // Only the status bar has an inset here, above the content.
     public static void ApplyWindowInsets(View view, bool left, bool top, bool right)
     {
-        throw new NotImplementedException();
+        int inset = top && SupportsHeaderPadding ? SvgViewExtensions.DpToIntPx(24) : 0;
+        view.SetPadding(left ? 0 : view.PaddingLeft, top ? inset : view.PaddingTop, right ? 0 : view.PaddingRight, view.PaddingBottom);
     }
 
     internal static void SetCurrentActivity(Activity activity)

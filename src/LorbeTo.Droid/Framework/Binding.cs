@@ -228,13 +228,27 @@ public sealed class Binding
     private readonly object _target;
     private readonly string _targetMember;
     private readonly string[] _path;
+    private readonly IValueConverter _converter;
     private readonly List<INotifyPropertyChanged> _observed = new List<INotifyPropertyChanged>();
+    private readonly List<object> _listened = new List<object>();
+    private EventHandler _handler;
+    private object _command;
 
+    // "Member Path[, Converter=Name][, Mode=TwoWay]"; a two-way binding writes the target member back on its Changed event.
     public Binding(object target, string targetMember, string sourcePath)
     {
         _target = target;
         _targetMember = targetMember;
-        _path = sourcePath.Split('.');
+        string[] parts = sourcePath.Split(',');
+        _path = parts[0].Trim().Split('.');
+        foreach (string option in parts)
+        {
+            string[] pair = option.Split('=');
+            if (pair[0].Trim() == "Converter")
+                _converter = BindingSettings.GetResourceResolver().GetObject(pair[1].Trim()) as IValueConverter;
+            else if (pair[0].Trim() == "Mode" && pair[1].Trim() == "TwoWay")
+                BindingHelpers.Observe(target, targetMember + "Changed", this, (binding, sender, args) => ((Binding)binding).UpdateSource());
+        }
     }
 
     public void Update()
@@ -244,33 +258,59 @@ public sealed class Binding
         foreach (INotifyPropertyChanged observed in _observed)
             observed.PropertyChanged -= OnSourceChanged;
         _observed.Clear();
-        object value;
-        int start = 0;
-        if (_path[0].StartsWith("$"))
+        if (!TryResolve(_path.Length, out object value))
+            return;
+        if (_converter != null)
+            value = _converter.Convert(value, null, null);
+        Action<object, object> setter = ReflectionRegistry.GetSetter(_target.GetType(), _targetMember);
+        ReflectionRegistry.Method add = ReflectionRegistry.GetMethod(_target.GetType(), "add_" + _targetMember);
+        if (setter != null)
         {
-            value = BindingSettings.GetResourceResolver().GetObject(_path[0].Substring(1));
-            start = 1;
+            setter(_target, value);
+        }
+        else if (add != null)
+        {
+            if (_handler == null)
+                add.Invoke(_target, new object[] { _handler = (sender, args) => (_command as System.Windows.Input.ICommand)?.Execute(null) });
+            _command = value;
         }
         else
         {
-            value = BindingHelpers.GetDataContext(_target);
+            AttachedMemberChanges.Set(_target, _targetMember, value);
         }
-        for (int i = start; i < _path.Length && value != null; i++)
+    }
+
+    // Walks the first count path members from the data context (or a $resource); false when there is no source yet.
+    private bool TryResolve(int count, out object value)
+    {
+        int start = _path[0].StartsWith("$") ? 1 : 0;
+        value = start == 1 ? BindingSettings.GetResourceResolver().GetObject(_path[0].Substring(1)) : BindingHelpers.GetDataContext(_target);
+        if (value == null)
+            return false;
+        for (int i = start; i < count && value != null; i++)
         {
             if (value is INotifyPropertyChanged notifying)
             {
                 notifying.PropertyChanged += OnSourceChanged;
                 _observed.Add(notifying);
             }
+            else if (!_listened.Contains(value) && BindingHelpers.Observe(value, _path[i] + "Changed", this, (binding, sender, args) => ((Binding)binding).Update()))
+            {
+                _listened.Add(value);
+            }
             Func<object, object> getter = ReflectionRegistry.GetGetter(value.GetType(), _path[i]);
             if (getter == null)
                 throw new InvalidOperationException("No registered getter for " + value.GetType().Name + "." + _path[i] + ".");
             value = getter(value);
         }
-        Action<object, object> setter = ReflectionRegistry.GetSetter(_target.GetType(), _targetMember);
-        if (setter == null)
-            throw new InvalidOperationException("No registered setter for " + _target.GetType().Name + "." + _targetMember + ".");
-        setter(_target, value);
+        return true;
+    }
+
+    private void UpdateSource()
+    {
+        Func<object, object> getter = ReflectionRegistry.GetGetter(_target.GetType(), _targetMember);
+        if (getter != null && TryResolve(_path.Length - 1, out object source) && source != null)
+            ReflectionRegistry.GetSetter(source.GetType(), _path[_path.Length - 1])?.Invoke(source, getter(_target));
     }
 
     private void OnSourceChanged(object sender, PropertyChangedEventArgs e)
@@ -342,7 +382,17 @@ public static class BindingHelpers
 
     public static void SetValue<TTarget, TValue>(TTarget target, IBinding<TTarget, TValue> member, TValue value)
     {
-        Dispatcher.Current().SetValue(target, member.Name, value);
+        AttachedMemberChanges.Set(target, member.Name, value);
+    }
+
+    // Subscribes weakly to the source's event through its registered add_ method and WeakEventListener delegate factory.
+    public static bool Observe(object source, string eventName, object target, Action<object, object, object> handler)
+    {
+        ReflectionRegistry.Method add = ReflectionRegistry.GetMethod(source.GetType(), "add_" + eventName);
+        Func<object, Delegate> factory = add == null ? null : ReflectionRegistry.GetDelegateFactory(typeof(WeakEventListener), "Raise", add.ParameterTypes[0]);
+        if (factory != null)
+            add.Invoke(source, new object[] { factory(new WeakEventListener(target, handler)) });
+        return factory != null;
     }
 
     public static TValue GetValue<TTarget, TValue>(TTarget target, IBinding<TTarget, TValue> member)
@@ -363,7 +413,12 @@ public static class BindingHelpers
 
     private static void UpdateBindings(Android.Views.View view)
     {
-        if (Dispatcher.Current().TryGetValue(view, BindingsKey, out List<Binding> bindings))
+        if (Dispatcher.Current().TryGetValue(view, "Bind", out string bind) && bind != null)
+        {
+            Dispatcher.Current().SetValue(view, "Bind", null);
+            BindingBuilder.CreateBindingsFromString(view, bind, null, null);
+        }
+        else if (Dispatcher.Current().TryGetValue(view, BindingsKey, out List<Binding> bindings))
         {
             foreach (Binding binding in bindings.ToArray())
                 binding.Update();

@@ -81,6 +81,7 @@ public static class AndroidBindingModule
         Android.Views.LayoutInflater.LayoutPathResolver = GetLayoutPath;
         Android.Views.LayoutInflater.IdResolver = name => GetIds().TryGetValue(name, out int id) ? id : 0;
         Android.Views.LayoutInflater.ViewFactory = CreateView;
+        Android.Content.Res.Resources.ValueResolver = ResourceValues.Get;
     }
 
     public static void Load(object context, object state, Func<PlatformBootstrapperBase> factory)
@@ -143,7 +144,15 @@ public static class AndroidBindingModule
         ReflectionRegistry.Constructor ctor = type == null ? null : ReflectionRegistry.GetConstructor(type);
         if (ctor == null)
             throw new InvalidOperationException("No registered view for the layout tag " + tag + ".");
-        return (Android.Views.View)ctor.Create(new object[] { context, attrs });
+        var view = (Android.Views.View)ctor.Create(new object[] { context, attrs });
+        // Layouts bind with pkg:Bind="Member Path; ..." and name a list's row layout with pkg:ItemTemplate="@layout/name".
+        string bind = attrs?.GetAttributeValue(ResourceValues.AutoNs, "Bind");
+        if (bind != null)
+            Dispatcher.Current().SetValue(view, "Bind", bind);
+        string template = attrs?.GetAttributeValue(ResourceValues.AutoNs, "ItemTemplate");
+        if (template != null)
+            Dispatcher.Current().SetValue(view, "ItemTemplate", ResourceValues.Find("layout", template.Substring(template.IndexOf('/') + 1)));
+        return view;
     }
 }
 

@@ -57,6 +57,12 @@ public sealed class PageState
         lock (_values)
             _values[key.Key] = value;
     }
+
+    public void Clear()
+    {
+        lock (_values)
+            _values.Clear();
+    }
 }
 
 public sealed class PageContext
@@ -122,7 +128,7 @@ public class ResumablePage : PageBase, ICommandSource
     }
 }
 
-public class ExemptScreenContext : PageBase
+public interface ExemptScreenContext
 {
 }
 
@@ -141,6 +147,11 @@ public sealed class CallContext
     }
 
     public object Source { get; }
+
+    public void AddParameter(string key, object value)
+    {
+        _parameters[key] = value;
+    }
 
     public T GetCommandParameter<T>(string key)
     {
@@ -198,6 +209,11 @@ public sealed class ViewMappingProvider : IViewMappingProvider
                 if (_items.TryGetValue((type, name ?? ""), out var item))
                     return item;
             }
+            foreach (Type type in viewModelType.GetInterfaces())
+            {
+                if (_items.TryGetValue((type, name ?? ""), out var item))
+                    return item;
+            }
             return null;
         }
     }
@@ -232,20 +248,41 @@ public interface IViewPresenter
 
 public sealed class ViewManager : IViewPresenter
 {
+    private object _current;
+
     public void Show(object view, IWebViewHandle viewModel)
     {
         if (view is IConnectable connectable)
         {
-            connectable.Connect();
+            Dispatcher.Create<CancelableNavigationHandler>().Show(connectable, viewModel, new CallContext(viewModel));
             return;
         }
         Activity activity = ContextHelpers.GetCurrentActivity();
         var frame = activity?.FindViewById<Android.Views.ViewGroup>(Resource.Id.content_frame);
+        // A page navigated to while its activity is still being created is shown once the layout is set.
+        if (frame == null && activity != null && !activity.IsFinishing && activity.FindViewById<Android.Views.ViewGroup>(Android.Resource.Id.Content)?.ChildCount == 0)
+        {
+            Dispatcher.e().m3(() => Show(view, viewModel), DispatchPriority.Normal, CancellationToken.None);
+            return;
+        }
         var content = (view as IViewBindable)?.ContentView;
         if (frame == null || content == null)
             throw new InvalidOperationException("No screen to show " + viewModel.GetType().Name + " in.");
+        (_current as ScreenFragment)?.DetachTabLayout();
+        (_current as ScreenFragment)?.SetIsActive(false);
+        _current = view;
         frame.RemoveAllViews();
         frame.AddView(content);
+        if (activity is IBindable { DataContext: MainViewModel main })
+            main.Content = viewModel;
+        ScreenMessages.Subscribe(view, viewModel);
+        if (view is ScreenFragment screen)
+        {
+            screen.SetIsActive(true);
+            screen.SetupScreenAsync();
+            if (content.FindViewById(Resource.Id.web_view) != null)
+                new WebViewPresenter(screen, new WalletBridgeFactory());
+        }
     }
 }
 
@@ -269,9 +306,35 @@ public static class PageNavigator
         Dispatcher.Resolve<IViewPresenter>().Show(view, viewModel);
     }
 
+    private static readonly Dictionary<IWebViewHandle, IPageHandler> Handlers = new Dictionary<IWebViewHandle, IPageHandler>();
+
+    internal static void Track(IWebViewHandle viewModel, IPageHandler handler)
+    {
+        if (viewModel == null)
+            return;
+        lock (Handlers)
+        {
+            if (handler == null)
+                Handlers.Remove(viewModel);
+            else
+                Handlers[viewModel] = handler;
+        }
+    }
+
+    private static IPageHandler Find(IWebViewHandle viewModel)
+    {
+        lock (Handlers)
+            return Handlers.TryGetValue(viewModel, out var handler) ? handler : null;
+    }
+
     public static void Close(IWebViewHandle viewModel, object parameter)
     {
-        throw new NotImplementedException();
+        Find(viewModel)?.Close();
+    }
+
+    public static Task<bool> GoBack(IWebViewHandle viewModel, CallContext context)
+    {
+        return Find(viewModel)?.OnBackPressed(context) ?? CompletedTask.False;
     }
 }
 
@@ -362,9 +425,17 @@ public class PageLoader : PageBase
 {
 }
 
-public abstract class PageHandlerBase<TView> where TView : class
+public interface IPageHandler
+{
+    void Close();
+
+    Task<bool> OnBackPressed(CallContext context);
+}
+
+public abstract class PageHandlerBase<TView> : IPageHandler where TView : class
 {
     private PageBase _page;
+    private TView _view;
 
     protected PageHandlerBase(ServiceContainer container, NavigationService navigationService, PageStateStore stateStore, PageFactory pageFactory, PageOptions options)
     {
@@ -373,6 +444,36 @@ public abstract class PageHandlerBase<TView> where TView : class
     protected PageBase GetPage()
     {
         return _page;
+    }
+
+    public void Show(TView view, IWebViewHandle viewModel, CallContext context)
+    {
+        _page = viewModel as PageBase;
+        _view = view;
+        if (!CanNavigate(view, context))
+            return;
+        Subscribe(view, context);
+        PageNavigator.Track(viewModel, this);
+        try
+        {
+            ApplyState(view, true, context);
+        }
+        catch
+        {
+            Unsubscribe(view);
+            PageNavigator.Track(viewModel, null);
+            throw;
+        }
+    }
+
+    public void Close()
+    {
+        Release(_view);
+    }
+
+    public Task<bool> OnBackPressed(CallContext context)
+    {
+        return HandleBackPressed(context);
     }
 
     protected virtual Task<bool> HandleBackPressed(CallContext context)
@@ -390,9 +491,12 @@ public abstract class PageHandlerBase<TView> where TView : class
 
     protected abstract void Release(TView view);
 
+    // The view is gone: the page stops being live and its navigation state is dropped.
     protected void OnStateChanged(object sender, EventArgs e)
     {
-        throw new NotImplementedException();
+        Unsubscribe(_view);
+        PageNavigator.Track(_page, null);
+        _page?.GetContext().GetState().Clear();
     }
 }
 
@@ -407,7 +511,7 @@ public sealed class IntentRouter : IIntentRouter
     {
         if (intent?.Data == null)
             return Array.Empty<IWebViewHandle>();
-        throw new NotImplementedException();
+        return new IWebViewHandle[] { new DeepLinkViewModel { UriNavigationInfo = intent.Data.ToString() } };
     }
 }
 

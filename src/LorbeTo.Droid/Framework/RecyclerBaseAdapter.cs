@@ -33,11 +33,9 @@ public class RecyclerBaseAdapter : RecyclerView.Adapter
         get => _itemsSource;
         set
         {
-            if (_itemsSource is INotifyCollectionChanged oldSource)
-                oldSource.CollectionChanged -= OnCollectionChanged;
             _itemsSource = value;
-            if (value is INotifyCollectionChanged newSource)
-                newSource.CollectionChanged += OnCollectionChanged;
+            if (value != null)
+                BindingHelpers.Observe(value, "CollectionChanged", this, (adapter, sender, args) => ((RecyclerBaseAdapter)adapter).OnCollectionChanged(sender));
             NotifyDataSetChanged();
         }
     }
@@ -79,7 +77,15 @@ public class RecyclerBaseAdapter : RecyclerView.Adapter
 
     public override int GetItemViewType(int position)
     {
-        return ItemTemplateId;
+        int template = 0;
+        if (ItemTemplateId == 0 && _recyclerView != null)
+            Dispatcher.Current().TryGetValue(_recyclerView, "ItemTemplate", out template);
+        return ItemTemplateId != 0 ? ItemTemplateId : template;
+    }
+
+    public override void OnAttachedToRecyclerView(RecyclerView recyclerView)
+    {
+        _recyclerView = recyclerView;
     }
 
     public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
@@ -95,13 +101,13 @@ public class RecyclerBaseAdapter : RecyclerView.Adapter
 
     public void Attach(RecyclerView recyclerView)
     {
-        _recyclerView = recyclerView;
         recyclerView.SetAdapter(this);
     }
 
-    private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+    private void OnCollectionChanged(object sender)
     {
-        NotifyDataSetChanged();
+        if (sender == _itemsSource)
+            NotifyDataSetChanged();
     }
 
     public class BindableViewHolder : RecyclerView.ViewHolder

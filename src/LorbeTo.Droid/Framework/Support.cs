@@ -120,12 +120,30 @@ public static class TaskRunner
 
     public static void Run(IWebViewHandle viewModel, Action action, object state, object options)
     {
-        throw new NotImplementedException();
+        x(viewModel, () =>
+        {
+            action();
+            return Task.CompletedTask;
+        }, state, options);
     }
 
     public static void x(IWebViewHandle viewModel, Func<Task> action, object state, object options)
     {
-        throw new NotImplementedException();
+        Task task;
+        try
+        {
+            task = action();
+        }
+        catch (Exception e)
+        {
+            task = Task.FromException(e);
+        }
+        task.ContinueWith(t =>
+        {
+            Exception e = t.Exception.GetBaseException();
+            if (!(e is OperationCanceledException))
+                CollectionHelper.Report(Dispatcher.Create<ErrorType>(null), e.Message, ErrorSeverity.Error, ErrorCategory.General, state);
+        }, TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
     }
 
     public static bool MarkHandled(Exception exception, string marker)
@@ -146,12 +164,12 @@ public static class TaskRunner
 
     public static string FormatFull(IFixedNumber value)
     {
-        throw new NotImplementedException();
+        return value.ToString();
     }
 
     public static string FormatName(ISdkPrivateKeyHolder holder)
     {
-        throw new NotImplementedException();
+        return holder.ToString();
     }
 }
 

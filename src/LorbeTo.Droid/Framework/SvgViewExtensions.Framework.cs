@@ -18,9 +18,16 @@ public static partial class SvgViewExtensions
             }, DispatchPriority.Normal, CancellationToken.None), TaskContinuationOptions.OnlyOnRanToCompletion).Unwrap();
     }
 
+    // Drops a popup below the view holding its layout (a plain list when none is given), bound to dataContext or the view's own.
     static void ShowPopupCore(View view, bool ignore, bool wrapContentWidth, bool toolbar, int? margin, int yOffset, Action<View> afterInflate, bool ignoreDropDownApi, object dataContext, int? layoutId)
     {
-        throw new NotImplementedException();
+        ClosePopup(false);
+        View content = layoutId > 0 ? LayoutInflater.From(view.Context).Inflate(layoutId.Value, null) : new Android.Widget.LinearLayout(view.Context, null);
+        BindingHelpers.AddBindingsFromView(content, dataContext ?? BindingHelpers.GetDataContext(view));
+        afterInflate?.Invoke(content);
+        var popup = new Android.Widget.PopupWindow(content, wrapContentWidth ? ViewGroup.LayoutParams.WrapContent : ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent, true);
+        popup.ShowAsDropDown(view, margin ?? 0, yOffset);
+        popupReference = new WeakReference(popup);
     }
 }
 

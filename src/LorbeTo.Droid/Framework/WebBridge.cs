@@ -22,6 +22,8 @@ public interface IPageListener
 
 public sealed class WalletBridgeService
 {
+    private const string CallPrefix = "wallet:";
+    private const string Script = "window.wallet=window.wallet||{};wallet.call=function(n,a){location.href='wallet:'+n+'?'+encodeURIComponent(a);};";
     private readonly WebViewPresenter _presenter;
 
     public WalletBridgeService(WebViewPresenter presenter)
@@ -31,22 +33,27 @@ public sealed class WalletBridgeService
 
     public string eha()
     {
-        throw new NotImplementedException();
+        return "about:blank";
     }
 
     public string ehz(string url)
     {
-        throw new NotImplementedException();
+        int query = url.IndexOf('?');
+        return url.StartsWith(CallPrefix, StringComparison.Ordinal) && query > 0 ? Uri.UnescapeDataString(url.Substring(query + 1)) : null;
     }
 
     public void e6d(string url)
     {
-        throw new NotImplementedException();
+        if (url.StartsWith("http", StringComparison.Ordinal))
+            _presenter.EvaluateScript(Script);
     }
 
-    public Task<string> eho(string url, CancellationToken token)
+    public async Task<string> eho(string url, CancellationToken token)
     {
-        throw new NotImplementedException();
+        await Task.Yield();
+        token.ThrowIfCancellationRequested();
+        string value = ehz(url);
+        return value == null ? null : _presenter.BuildWalletCall(url.Substring(CallPrefix.Length, url.IndexOf('?') - CallPrefix.Length), Newtonsoft.Json.JsonConvert.ToString(value), true);
     }
 }
 

@@ -1,5 +1,6 @@
-public class WalletManager : IWalletProvider, IWalletStore
+public class WalletManager : IWalletProvider, IWalletStore, IKeyObserver
 {
+    private readonly System.Collections.Generic.List<IAccount> m_Observed = new System.Collections.Generic.List<IAccount>();
     private readonly IAccountStore m_Accounts;
     private readonly IEntropySource m_Entropy;
     private readonly ISecureStorage m_Storage;
@@ -11,6 +12,13 @@ public class WalletManager : IWalletProvider, IWalletStore
         this.m_Entropy = entropy;
         this.m_Storage = storage;
         this.m_CryptoContext = cryptoContext;
+    }
+
+    public System.Collections.Generic.IReadOnlyList<IAccount> Observed => this.m_Observed;
+
+    public void Attach(IAccount account)
+    {
+        this.m_Observed.Add(account);
     }
 }
 

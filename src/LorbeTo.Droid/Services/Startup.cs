@@ -7,9 +7,11 @@ public static class Telemetry
 
     public static void Start()
     {
-        if (Reporter == null)
+        // Without a configured secret App Center is not started.
+        string secret = Dispatcher.GetService<ISettingsStore>(null, Array.Empty<ErrorArgument>())?.AppCenterSecret;
+        if (Reporter == null && secret != null)
         {
-            Reporter = new CrashReporter(Dispatcher.GetService<ISettingsStore>(null, Array.Empty<ErrorArgument>())?.AppCenterSecret);
+            Reporter = new CrashReporter(secret);
         }
     }
 }

@@ -152,7 +152,7 @@ public static class ImagePicker
     }
 }
 
-public class ApplicationSettings : ISettingsStore, IAccountStore
+public class ApplicationSettings : ISettingsStore, IAccountStore, IKeyStorage
 {
     private readonly List<IAccount> m_Accounts = new List<IAccount>();
 
@@ -163,5 +163,10 @@ public class ApplicationSettings : ISettingsStore, IAccountStore
     public IReadOnlyList<IAccount> GetAccounts()
     {
         return this.m_Accounts;
+    }
+
+    public void Add(IKeyReference account)
+    {
+        this.m_Accounts.Add((IAccount)account);
     }
 }
