@@ -418,7 +418,7 @@ public static class BindingHelpers
             Dispatcher.Current().SetValue(view, "Bind", null);
             BindingBuilder.CreateBindingsFromString(view, bind, null, null);
         }
-        else if (Dispatcher.Current().TryGetValue(view, BindingsKey, out List<Binding> bindings))
+        if (Dispatcher.Current().TryGetValue(view, BindingsKey, out List<Binding> bindings))
         {
             foreach (Binding binding in bindings.ToArray())
                 binding.Update();

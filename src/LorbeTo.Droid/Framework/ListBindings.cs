@@ -79,9 +79,11 @@ public static class AttachedMemberChanges
     {
         if (recyclerView == null)
             return;
-        if (!(recyclerView.GetAdapter() is RecyclerBaseAdapter adapter))
+        if (!(recyclerView.GetAdapter() is RecyclerBaseAdapter))
             new RecyclerBaseAdapter().Attach(recyclerView);
-        ((RecyclerBaseAdapter)recyclerView.GetAdapter()).ItemsSource = items;
+        var adapter = (RecyclerBaseAdapter)recyclerView.GetAdapter();
+        if (adapter.ItemsSource != items)
+            adapter.ItemsSource = items;
     }
 
     private static void SetBusy(FrameLayout frame, bool busy)

@@ -77,10 +77,10 @@ public class RecyclerBaseAdapter : RecyclerView.Adapter
 
     public override int GetItemViewType(int position)
     {
-        int template = 0;
-        if (ItemTemplateId == 0 && _recyclerView != null)
+        int template = ItemTemplateId;
+        if (template == 0 && _recyclerView != null)
             Dispatcher.Current().TryGetValue(_recyclerView, "ItemTemplate", out template);
-        return ItemTemplateId != 0 ? ItemTemplateId : template;
+        return template;
     }
 
     public override void OnAttachedToRecyclerView(RecyclerView recyclerView)
