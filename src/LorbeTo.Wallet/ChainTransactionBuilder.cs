@@ -65,7 +65,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
         // below. Any field changed after this point would make the signature cover different data
         // from what is sent.
         var RS_1 = BuildSignDocument(RO_0);
-        // The UTF-8 bytes of the JSON are hashed by BufferExtensions.q, and that digest is what
+        // The UTF-8 bytes of the JSON are hashed by BufferExtensions.Sha256, and that digest is what
         // gets signed.
         var RB_1 = BufferExtensions.Sha256(Encoding.UTF8.GetBytes(RS_1));
         // The native signer fills these buffers: 64 bytes of signature and a 33-byte public key.
@@ -199,7 +199,7 @@ public class ChainTransactionBuilder : KeystoreType, IKeyType
     /// </summary>
     static string BuildSignDocument(ErrorMessages A_0) => JsonSerializer.Serialize((IJsonValue)new JsonObject
     {
-        // The numeric fields go through DictionaryMerger.e before they are wrapped, so they are
+        // The numeric fields go through DictionaryMerger.ToInvariantString before they are wrapped, so they are
         // written in a different JSON form from the values wrapped directly.
         ["account_number"] = IJsonValue.Create(DictionaryMerger.ToInvariantString((IConvertible)A_0.AccountNumber)),
         ["chain_id"] = IJsonValue.Create(A_0.ChainId),
