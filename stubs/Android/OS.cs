@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Android.Runtime;
 
 namespace Android.OS;
@@ -55,6 +56,7 @@ internal static class MainQueue
     static readonly object s_lock = new object();
     static readonly List<KeyValuePair<long, Action>> s_items = new List<KeyValuePair<long, Action>>();
     static int s_threadId = -1;
+    static TaskCompletionSource s_posted = new TaskCompletionSource();
 
     public static readonly SynchronizationContext Context = new MainContext();
 
@@ -69,7 +71,7 @@ internal static class MainQueue
             while (i > 0 && s_items[i - 1].Key > due)
                 i--;
             s_items.Insert(i, new KeyValuePair<long, Action>(due, work));
-            Monitor.PulseAll(s_lock);
+            s_posted.TrySetResult();
         }
     }
 
@@ -129,14 +131,22 @@ internal static class MainQueue
                 Execute(work);
                 continue;
             }
+            Task posted;
+            long wait;
             lock (s_lock)
             {
                 long now = Environment.TickCount64;
                 if (now >= deadline)
                     return;
                 long next = s_items.Count > 0 ? Math.Min(s_items[0].Key, deadline) : deadline;
-                Monitor.Wait(s_lock, (int)Math.Max(1, next - now));
+                wait = Math.Max(1, next - now);
+                if (s_posted.Task.IsCompleted)
+                    s_posted = new TaskCompletionSource();
+                posted = s_posted.Task;
             }
+            // Unlike Monitor.Wait, a task wait tells the thread pool that this thread (a pool thread under a test
+            // runner) is blocked, so the pool adds a worker and background work does not starve while the loop idles.
+            posted.Wait((int)wait);
         }
     }
 

@@ -221,14 +221,26 @@ public class MediaController : FrameLayout
 
 public class PopupWindow : Java.Lang.Object
 {
+    // The window manager holds a showing popup, so callers that keep only a weak reference still find it.
+    static readonly HashSet<PopupWindow> s_showing = new HashSet<PopupWindow>();
+
     public PopupWindow(View contentView, int width, int height, bool focusable) => ContentView = contentView;
 
     public View ContentView { get; set; }
     public View Anchor { get; private set; }
     public bool IsShowing => Anchor != null;
 
-    public void ShowAsDropDown(View anchor, int xoff, int yoff) => Anchor = anchor;
-    public void Dismiss() => Anchor = null;
+    public void ShowAsDropDown(View anchor, int xoff, int yoff)
+    {
+        Anchor = anchor;
+        s_showing.Add(this);
+    }
+
+    public void Dismiss()
+    {
+        Anchor = null;
+        s_showing.Remove(this);
+    }
 }
 
 public enum ToastLength

@@ -38,11 +38,12 @@ public class AppStartTests
         Assert.Equal(menu.Width, shell.FindViewById(Resource.Id.app_root).TranslationX);
 
         var toolbar = shell.FindViewById<Toolbar>(Resource.Id.toolbar);
+        MediaApp.RunUntil(() => toolbar.NavigationIcon != null);
         Assert.NotNull(toolbar.NavigationIcon);
         Notifications.Instance.NotificationCount = 3;
         Assert.Null(toolbar.NavigationIcon);
         Notifications.Instance.NotificationCount = 0;
-        Application.RunMainLoop(TimeSpan.FromMilliseconds(200));
+        MediaApp.RunUntil(() => toolbar.NavigationIcon != null);
         Assert.NotNull(toolbar.NavigationIcon);
     }
 }

@@ -254,7 +254,7 @@ public class ListBindingTests
         text.Copy("0xabc");
         Application.PermissionPrompt = permission => false;
         var granted = shell.CheckPermissionAsync("android.permission.CAMERA", "No camera");
-        Application.RunMainLoop(TimeSpan.FromMilliseconds(100));
+        MediaApp.RunUntil(() => Toast.Shown.Any(t => t.Text == "No camera"));
         Assert.Equal("0xabc", ((ClipboardManager)shell.GetSystemService(Context.ClipboardService)).Text);
         Assert.False(granted.Result);
         Assert.Subset(Toast.Shown.Select(t => t.Text).ToHashSet(), new HashSet<string> { AppStrings.Copied, "No camera" });
