@@ -31,10 +31,9 @@ namespace Microsoft.AppCenter.Crashes
 {
     public class ErrorAttachmentLog
     {
-        public string FileName { get; private set; }
         public string Text { get; private set; }
 
-        public static ErrorAttachmentLog AttachmentWithText(string text, string fileName) => new ErrorAttachmentLog { FileName = fileName, Text = text };
+        public static ErrorAttachmentLog AttachmentWithText(string text, string fileName) => new ErrorAttachmentLog { Text = text };
     }
 
     public static class Crashes

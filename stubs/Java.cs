@@ -90,7 +90,6 @@ namespace Java.IO
 {
     public class IOException : Java.Lang.Exception
     {
-        public IOException() { }
         public IOException(string message) : base(message) { }
     }
 
@@ -128,9 +127,7 @@ namespace Android.Runtime
 
     public enum JniHandleOwnership
     {
-        DoNotTransfer = 0,
-        TransferLocalRef = 1,
-        TransferGlobalRef = 2
+        DoNotTransfer = 0
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor | AttributeTargets.Field)]

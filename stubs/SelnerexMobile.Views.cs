@@ -102,9 +102,7 @@ public class EasySwipeMenuLayout : ViewGroup
 {
     public EasySwipeMenuLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-    public bool IsMenuOpen { get; set; }
-
-    public void ResetStatus() => IsMenuOpen = false;
+    public void ResetStatus() { }
 }
 
 public class SwipeRefreshLayoutEx : Android.Support.V4.Widget.SwipeRefreshLayout

@@ -109,7 +109,7 @@ public static class JavaSupportFacade
 
     public static void StyleTextSpan(TextView textView, int color, string text, int start, int end) => textView.Text = text;
     public static void ResetTextView(TextView textView) => textView.PaintFlags |= PaintFlags.UnderlineText;
-    public static void ShrinkTextToFit(TextView textView) => textView.LinksClickable = true;
+    public static void ShrinkTextToFit(TextView textView) { }
     public static void SetupFloatingButton(FloatingActionButton fab) => fab.Hide();
 
     public static void LoadWebPage(WebView webView, string url, IWebViewListener listener, IDC client)
@@ -170,7 +170,6 @@ namespace SelnerexMobile.JavaSupport.Interfaces
 
     public interface IWebViewListener
     {
-        string R(string p0);
         void Ra(string p0);
         void OnPC(int p0);
         void OnPF(WebView p0, string p1);

@@ -71,7 +71,6 @@ public class Application : ContextWrapper
     // The user's answer to a runtime permission prompt; none denies.
     public static Func<string, bool> PermissionPrompt;
 
-    public Application() { }
     protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
     public static Context Context { get; private set; }
@@ -176,7 +175,6 @@ public class Activity : ContextWrapper
     LayoutInflater m_inflater;
 
     public Activity() => Window = new Window(this);
-    protected Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) => Window = new Window(this);
 
     internal event Action<int, Result, Intent> ResultReceived;
     internal event Action Finishing;
@@ -234,18 +232,8 @@ public class Activity : ContextWrapper
     protected virtual void OnNewIntent(Intent intent) { }
     protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
     public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
-    public virtual void OnBackPressed() => Finish();
     public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
     public virtual bool DispatchTouchEvent(MotionEvent ev) => false;
-
-    public virtual bool DispatchKeyEvent(KeyEvent e)
-    {
-        if (CurrentFocus?.DispatchKeyEvent(e) == true)
-            return true;
-        if (e.KeyCode == Keycode.Back && e.Action == KeyEventActions.Up)
-            OnBackPressed();
-        return true;
-    }
 
     public virtual void Finish()
     {
@@ -262,7 +250,6 @@ public class Activity : ContextWrapper
         LayoutInflater.Inflate(layoutResID, Window.ContentParent, true);
     }
 
-    public virtual void SetContentView(View view) => Window.SetContentView(view);
     public View FindViewById(int id) => Window.DecorView.FindViewById(id);
     public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
 
@@ -299,17 +286,12 @@ public class Dialog : Java.Lang.Object, IDialogInterface
     IDialogInterfaceOnDismissListener m_dismiss;
     bool m_cancelable = true;
 
-    public Dialog(Context context)
-    {
-        Context = context;
-        Window = new Window(context);
-    }
+    public Dialog(Context context) => Window = new Window(context);
 
     public static IReadOnlyList<Dialog> Showing => s_showing.ToArray();
 
     public event EventHandler DismissEvent;
 
-    public Context Context { get; }
     public Window Window { get; }
     public bool IsShowing { get; private set; }
 
@@ -351,7 +333,6 @@ public class AlertDialog : Dialog
     protected AlertDialog(Context context) : base(context) { }
 
     public string Title { get; private set; }
-    public string Message { get; private set; }
 
     // The button for a DialogButtonType (Positive -1, Negative -2); clicking it runs its handler and dismisses.
     public Android.Widget.Button GetButton(int whichButton) => m_buttons.TryGetValue(whichButton, out var button) ? button : null;
@@ -370,7 +351,7 @@ public class AlertDialog : Dialog
         }
 
         public Builder SetTitle(string title) => Add(d => d.Title = title);
-        public Builder SetMessage(string message) => Add(d => d.Message = message);
+        public Builder SetMessage(string message) => this;
         public Builder SetView(View view) => Add(d => d.SetContentView(view));
         public Builder SetCancelable(bool cancelable) => Add(d => d.SetCancelable(cancelable));
         public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => Add(d => d.SetOnDismissListener(listener));
@@ -382,7 +363,7 @@ public class AlertDialog : Dialog
             var button = new Android.Widget.Button(m_context) { Text = text };
             button.Click += (s, e) =>
             {
-                handler?.Invoke(d, new DialogClickEventArgs((int)which));
+                handler?.Invoke(d, new DialogClickEventArgs());
                 d.Dismiss();
             };
             d.m_buttons[(int)which] = button;
@@ -394,13 +375,6 @@ public class AlertDialog : Dialog
         {
             var dialog = NewDialog(m_context);
             m_setup.ForEach(setup => setup(dialog));
-            return dialog;
-        }
-
-        public AlertDialog Show()
-        {
-            var dialog = Create();
-            dialog.Show();
             return dialog;
         }
     }

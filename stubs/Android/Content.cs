@@ -38,16 +38,6 @@ namespace Android.Content
     {
         public ContextWrapper() { }
         protected ContextWrapper(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public Context BaseContext { get; }
-    }
-
-    [Flags]
-    public enum ActivityFlags
-    {
-        ClearTop = 0x4000000,
-        NewTask = 0x10000000,
-        SingleTop = 0x20000000
     }
 
     public class Intent : Java.Lang.Object
@@ -72,7 +62,6 @@ namespace Android.Content
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
         public string Type { get; set; }
-        public ActivityFlags Flags { get; set; }
 
         public Type ComponentType { get; set; }
 
@@ -85,12 +74,6 @@ namespace Android.Content
         public Intent SetType(string type)
         {
             Type = type;
-            return this;
-        }
-
-        public Intent AddFlags(ActivityFlags flags)
-        {
-            Flags |= flags;
             return this;
         }
 
@@ -111,15 +94,10 @@ namespace Android.Content
 
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which) => Which = which;
-
-        public int Which { get; }
     }
 
     public interface IDialogInterface
     {
-        void Cancel();
-        void Dismiss();
     }
 
     public interface IDialogInterfaceOnDismissListener
@@ -146,7 +124,6 @@ namespace Android.Content
         internal static readonly ClipboardManager Shared = new ClipboardManager();
 
         public string Text { get; set; }
-        public bool HasText => !string.IsNullOrEmpty(Text);
     }
 }
 
@@ -162,7 +139,6 @@ namespace Android.Content.PM
 
     public enum LaunchMode
     {
-        Multiple = 0,
         SingleTop = 1,
         SingleTask = 2,
         SingleInstance = 3
@@ -232,7 +208,6 @@ namespace Android.Net
         public string Scheme => m_uri?.Scheme;
         public string Host => m_uri?.Host;
         public string Path => m_uri == null ? m_text : m_uri.IsFile ? m_uri.LocalPath : m_uri.AbsolutePath;
-        public string Query => m_uri?.Query.TrimStart('?');
 
         public override string ToString() => m_text;
         public override bool Equals(object obj) => obj is Uri other && other.m_text == m_text;

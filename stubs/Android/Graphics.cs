@@ -12,11 +12,6 @@ public struct Color
 
     public Color(int argb) => m_argb = argb;
 
-    public byte A => (byte)(m_argb >> 24);
-    public byte R => (byte)(m_argb >> 16);
-    public byte G => (byte)(m_argb >> 8);
-    public byte B => (byte)m_argb;
-
     public static Color Black => new Color(unchecked((int)0xFF000000));
     public static Color White => new Color(-1);
 
@@ -36,8 +31,7 @@ public struct Color
 
 public enum TypefaceStyle
 {
-    Normal = 0,
-    Bold = 1
+    Normal = 0
 }
 
 [Flags]
@@ -48,18 +42,11 @@ public enum PaintFlags
 
 public class Typeface : Java.Lang.Object
 {
-    Typeface(string familyName, TypefaceStyle style)
-    {
-        FamilyName = familyName;
-        Style = style;
-    }
+    Typeface() { }
 
-    public static Typeface Default { get; } = new Typeface("sans-serif", TypefaceStyle.Normal);
+    public static Typeface Default { get; } = new Typeface();
 
-    public string FamilyName { get; }
-    public TypefaceStyle Style { get; }
-
-    public static Typeface Create(string familyName, TypefaceStyle style) => new Typeface(familyName ?? "sans-serif", style);
+    public static Typeface Create(string familyName, TypefaceStyle style) => new Typeface();
 }
 
 public class PorterDuff : Java.Lang.Object
@@ -111,7 +98,6 @@ public sealed class Bitmap : Java.Lang.Object
 
     public int Width { get; }
     public int Height { get; }
-    public bool IsRecycled => m_pixels == null;
 
     int[] Pixels => m_pixels ?? throw new Java.Lang.IllegalStateException("Can't call on a recycled bitmap");
 

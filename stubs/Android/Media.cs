@@ -4,7 +4,6 @@ namespace Android.Media;
 
 public class MediaPlayer : Java.Lang.Object
 {
-    public Android.Net.Uri DataSource { get; internal set; }
     public bool Looping { get; set; }
     public bool IsPlaying { get; private set; }
     public bool IsReleased { get; private set; }

@@ -14,8 +14,6 @@ public class Bundle : Java.Lang.Object
 
 public enum BuildVersionCodes
 {
-    M = 23,
-    O = 26,
     P = 28
 }
 
@@ -55,12 +53,9 @@ internal static class MainQueue
 {
     static readonly object s_lock = new object();
     static readonly List<KeyValuePair<long, Action>> s_items = new List<KeyValuePair<long, Action>>();
-    static int s_threadId = -1;
     static TaskCompletionSource s_posted = new TaskCompletionSource();
 
     public static readonly SynchronizationContext Context = new MainContext();
-
-    public static bool IsMainThread => Environment.CurrentManagedThreadId == s_threadId;
 
     public static void Post(Action work, long delayMillis = 0)
     {
@@ -77,7 +72,6 @@ internal static class MainQueue
 
     public static void Execute(Action work)
     {
-        s_threadId = Environment.CurrentManagedThreadId;
         var previous = SynchronizationContext.Current;
         SynchronizationContext.SetSynchronizationContext(Context);
         try
@@ -122,7 +116,6 @@ internal static class MainQueue
     public static void Run(TimeSpan time)
     {
         long deadline = Environment.TickCount64 + (long)time.TotalMilliseconds;
-        s_threadId = Environment.CurrentManagedThreadId;
         while (true)
         {
             var work = Take(Environment.TickCount64);

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
-using Android.Content.Res;
 using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Util;
@@ -29,9 +28,7 @@ public class CardView : FrameLayout
 {
     public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-    public ColorStateList CardBackgroundColor { get; private set; }
-
-    public void SetCardBackgroundColor(int color) => CardBackgroundColor = new ColorStateList(color);
+    public void SetCardBackgroundColor(int color) { }
 }
 
 public class AppCompatTextView : TextView
@@ -91,9 +88,7 @@ public class ViewStubCompat : View
 
 public class LinearSnapHelper : Java.Lang.Object
 {
-    public RecyclerView RecyclerView { get; private set; }
-
-    public void AttachToRecyclerView(RecyclerView recyclerView) => RecyclerView = recyclerView;
+    public void AttachToRecyclerView(RecyclerView recyclerView) { }
 }
 
 public class DefaultItemAnimator : RecyclerView.ItemAnimator { }
@@ -102,16 +97,12 @@ public class LinearLayoutManager : RecyclerView.LayoutManager
 {
     public const int Horizontal = 0;
 
-    public LinearLayoutManager(Context context, int orientation, bool reverseLayout) => Orientation = orientation;
-
-    public int Orientation { get; }
+    public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { }
 }
 
 public class GridLayoutManager : LinearLayoutManager
 {
-    public GridLayoutManager(Context context, int spanCount) : base(context, 1, false) => SpanCount = spanCount;
-
-    public int SpanCount { get; }
+    public GridLayoutManager(Context context, int spanCount) : base(context, 1, false) { }
 }
 
 // Lays out a row for every item of its adapter (no virtualisation), reusing rows by view type.
@@ -183,7 +174,6 @@ public class RecyclerView : ViewGroup
         {
             RemoveView(holder.ItemView);
             m_adapter.OnViewRecycled(holder);
-            holder.AdapterPosition = -1;
             m_pool.Add(holder);
         }
         m_holders.Clear();
@@ -200,7 +190,6 @@ public class RecyclerView : ViewGroup
             m_pool.Remove(holder);
             holder ??= m_adapter.OnCreateViewHolder(this, type);
             holder.ItemViewType = type;
-            holder.AdapterPosition = i;
             m_adapter.OnBindViewHolder(holder, i);
             AddView(holder.ItemView);
             m_holders.Add(holder);
@@ -254,7 +243,6 @@ public class RecyclerView : ViewGroup
         protected ViewHolder(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public View ItemView { get; }
-        public int AdapterPosition { get; internal set; } = -1;
         public int ItemViewType { get; internal set; }
     }
 }

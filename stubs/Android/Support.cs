@@ -11,7 +11,6 @@ namespace Android.Support.V4.Content
     public static class ContextCompat
     {
         public static int GetColor(Context context, int id) => context.Resources.GetColor(id).ToArgb();
-        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
     }
 }
 
@@ -26,10 +25,8 @@ namespace Android.Support.V4.Widget
 
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public int ScrimColor { get; private set; }
-
         public void AddDrawerListener(IDrawerListener listener) => m_listeners.Add(listener);
-        public void SetScrimColor(int color) => ScrimColor = color;
+        public void SetScrimColor(int color) { }
         public bool IsDrawerOpen(View drawer) => m_open.Contains(drawer);
         public void OpenDrawer(View drawerView, bool animate) => Move(drawerView, true);
         public void CloseDrawer(View drawerView, bool animate) => Move(drawerView, false);
@@ -80,15 +77,12 @@ namespace Android.Support.V4.Widget
     public class SwipeRefreshLayout : ViewGroup
     {
         public SwipeRefreshLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public bool Refreshing { get; set; }
     }
 
     public static class TextViewCompat
     {
         public static void SetAutoSizeTextTypeUniformWithConfiguration(TextView textView, int autoSizeMinTextSize, int autoSizeMaxTextSize, int autoSizeStepGranularity, int unit)
         {
-            textView.AutoSizeConfiguration = new[] { autoSizeMinTextSize, autoSizeMaxTextSize, autoSizeStepGranularity, unit };
         }
     }
 }
@@ -132,9 +126,7 @@ namespace Android.Support.Design.Widget
     {
         public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public Android.Support.V4.View.ViewPager Pager { get; private set; }
-
-        public void SetupWithViewPager(Android.Support.V4.View.ViewPager viewPager, bool autoRefresh) => Pager = viewPager;
+        public void SetupWithViewPager(Android.Support.V4.View.ViewPager viewPager, bool autoRefresh) { }
     }
 }
 

@@ -1,6 +1,5 @@
 // Stands in for Mono.Android's Android.Views.Animations, Android.Views.InputMethods (the soft keyboard), Android.Util, Android.Text, Android.Animation.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.OS;
 
@@ -21,15 +20,10 @@ namespace Android.Views.Animations
     public class Animation : Java.Lang.Object
     {
         public bool HasStarted { get; private set; }
-        public bool HasEnded { get; private set; }
 
-        public void Start()
-        {
-            HasStarted = true;
-            HasEnded = false;
-        }
+        public void Start() => HasStarted = true;
 
-        public void Cancel() => HasEnded = HasStarted;
+        public void Cancel() { }
     }
 
     public static class AnimationUtils
@@ -43,8 +37,7 @@ namespace Android.Views.InputMethods
     [Flags]
     public enum ShowFlags
     {
-        Implicit = 1,
-        Forced = 2
+        Implicit = 1
     }
 
     [Flags]
@@ -85,15 +78,11 @@ namespace Android.Util
 {
     public interface IAttributeSet
     {
-        int AttributeCount { get; }
-        string GetAttributeName(int index);
-        string GetAttributeValue(int index);
         string GetAttributeValue(string namespaceURI, string name);
     }
 
     public enum ComplexUnitType
     {
-        Px = 0,
         Dip = 1,
         Sp = 2
     }
@@ -114,18 +103,6 @@ namespace Android.Text
 
     public class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(IEnumerable<char> text, int start, int beforeCount, int afterCount)
-        {
-            Text = text;
-            Start = start;
-            BeforeCount = beforeCount;
-            AfterCount = afterCount;
-        }
-
-        public IEnumerable<char> Text { get; }
-        public int Start { get; }
-        public int BeforeCount { get; }
-        public int AfterCount { get; }
     }
 }
 

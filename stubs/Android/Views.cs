@@ -7,7 +7,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Graphics;
-using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;
@@ -122,8 +121,6 @@ public class View : Java.Lang.Object
     public float Elevation { get; set; }
     public bool ClipToOutline { get; set; }
     public ViewOutlineProvider OutlineProvider { get; set; }
-    public Drawable Background { get; set; }
-    public int MinimumWidth { get; private set; }
     public int MinimumHeight { get; private set; }
     public int PaddingLeft { get; private set; }
     public int PaddingTop { get; private set; }
@@ -178,10 +175,10 @@ public class View : Java.Lang.Object
         PaddingBottom = bottom;
     }
 
-    public void SetMinimumWidth(int minWidth) => MinimumWidth = minWidth;
+    public void SetMinimumWidth(int minWidth) { }
     public void SetMinimumHeight(int minHeight) => MinimumHeight = minHeight;
-    public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
-    public void SetBackgroundResource(int resid) => Background = new Drawable();
+    public void SetBackgroundColor(Color color) { }
+    public void SetBackgroundResource(int resid) { }
 
     public virtual View FindFocus() => m_focused ? this : null;
 
@@ -471,9 +468,6 @@ public class LayoutInflater : Java.Lang.Object
 
         public XmlAttributeSet(XElement element) => m_attributes = element.Attributes().Where(a => !a.IsNamespaceDeclaration).ToArray();
 
-        public int AttributeCount => m_attributes.Length;
-        public string GetAttributeName(int index) => m_attributes[index].Name.LocalName;
-        public string GetAttributeValue(int index) => m_attributes[index].Value;
         public string GetAttributeValue(string namespaceURI, string name) => (string)m_attributes.FirstOrDefault(a => a.Name == XName.Get(name, namespaceURI ?? ""));
     }
 }

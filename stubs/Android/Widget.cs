@@ -31,7 +31,7 @@ public class TextView : View
             string old = m_text, text = value ?? "";
             m_watchers.ForEach(w => w.BeforeTextChanged(new Java.Lang.String(old), 0, old.Length, text.Length));
             m_text = text;
-            TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, old.Length, text.Length));
+            TextChanged?.Invoke(this, new TextChangedEventArgs());
             m_watchers.ForEach(w => w.OnTextChanged(new Java.Lang.String(text), 0, old.Length, text.Length));
             m_watchers.ForEach(w => w.AfterTextChanged(new Editable(text)));
         }
@@ -47,20 +47,14 @@ public class TextView : View
     public int CurrentTextColor { get; private set; } = Color.Black.ToArgb();
     public float TextSize { get; private set; } = 28f;
     public int MaxLines { get; private set; } = int.MaxValue;
-    public int MaxWidth { get; private set; } = int.MaxValue;
-    public Typeface Typeface { get; private set; } = Typeface.Default;
     public GravityFlags Gravity { get; set; }
     public PaintFlags PaintFlags { get; set; }
-    public bool LinksClickable { get; set; }
-
-    // Uniform auto-size: minimum, maximum, step and unit, or null.
-    public int[] AutoSizeConfiguration { get; internal set; }
 
     public void AddTextChangedListener(ITextWatcher watcher) => m_watchers.Add(watcher);
     public void SetTextColor(Color color) => CurrentTextColor = color.ToArgb();
     public void SetMaxLines(int maxLines) => MaxLines = maxLines;
-    public void SetMaxWidth(int maxPixels) => MaxWidth = maxPixels;
-    public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = Typeface.Create(tf?.FamilyName, style);
+    public void SetMaxWidth(int maxPixels) { }
+    public void SetTypeface(Typeface tf, TypefaceStyle style) { }
 
     public void SetTextSize(ComplexUnitType unit, float size)
     {
@@ -89,7 +83,6 @@ public class TextView : View
 
 public class EditText : TextView
 {
-    public EditText(Context context) : base(context) { }
     public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
 }
 
@@ -102,8 +95,6 @@ public class Button : TextView
 public class CompoundButton : Button
 {
     public CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-    public bool Checked { get; set; }
 }
 
 public class CheckBox : CompoundButton
@@ -118,29 +109,14 @@ public class RadioButton : CompoundButton
 
 public class ImageView : View
 {
-    public ImageView(Context context) : base(context) { }
     public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-    public Drawable Drawable { get; private set; }
-    public Android.Net.Uri ImageUri { get; private set; }
     public ColorStateList ImageTintList { get; set; }
-    public int MaxWidth { get; private set; } = int.MaxValue;
-    public int MaxHeight { get; private set; } = int.MaxValue;
 
-    public void SetImageDrawable(Drawable drawable)
-    {
-        Drawable = drawable;
-        ImageUri = null;
-    }
-
-    public void SetImageURI(Android.Net.Uri uri)
-    {
-        Drawable = null;
-        ImageUri = uri;
-    }
-
-    public void SetMaxWidth(int maxWidth) => MaxWidth = maxWidth;
-    public void SetMaxHeight(int maxHeight) => MaxHeight = maxHeight;
+    public void SetImageDrawable(Drawable drawable) { }
+    public void SetImageURI(Android.Net.Uri uri) { }
+    public void SetMaxWidth(int maxWidth) { }
+    public void SetMaxHeight(int maxHeight) { }
 }
 
 public class FrameLayout : ViewGroup
@@ -170,9 +146,7 @@ public class ProgressBar : View
     public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
     public Drawable IndeterminateDrawable { get; set; } = new Drawable();
-    public int Min { get; set; }
     public int Max { get; set; } = 100;
-    public int Progress { get; set; }
 }
 
 public class SeekBar : ProgressBar
@@ -203,7 +177,7 @@ public class VideoView : View
         {
             if (VideoUri != uri || uri == null)
                 return;
-            Player = new MediaPlayer { DataSource = uri };
+            Player = new MediaPlayer();
             m_prepared?.OnPrepared(Player);
         });
     }

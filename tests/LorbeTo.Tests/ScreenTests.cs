@@ -250,6 +250,7 @@ public class ScreenTests
         int changed = 0;
         KeyDialog.Last.StateChanged += (s, e) => changed++;
         Assert.Contains(dialog, Dialog.Showing);
+        Assert.False(ImagePicker.CanRefresh);
         Assert.Same(page, BindingHelpers.GetDataContext(dialog.FindViewById(Resource.Id.key_io)));
         Assert.True(Secure(dialog.Window));
         Assert.Equal(SoftInput.StateAlwaysVisible, dialog.Window.Attributes.SoftInputMode);
@@ -257,6 +258,7 @@ public class ScreenTests
         Assert.True(dialog.IsShowing);
         Close(page);
         Assert.False(dialog.IsShowing);
+        Assert.True(ImagePicker.CanRefresh);
         Assert.Equal(1, changed);
 
         Open(new CapturedKeyPage());

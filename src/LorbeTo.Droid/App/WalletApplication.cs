@@ -2,23 +2,18 @@ using System;
 
 public sealed class WalletApplication : ServiceProvider
 {
-    private readonly Func<bool> _isConnected;
     private readonly Func<FileStorage> _storageFactory;
     private readonly Func<Exception, bool> _isApplicationException;
     private readonly Action<IModuleContext> _moduleInitializer;
 
     public WalletApplication(Func<bool> isConnected, Func<FileStorage> storageFactory, Func<Exception, bool> isApplicationException, Version version, Action<IModuleContext> moduleInitializer)
     {
-        _isConnected = isConnected;
         _storageFactory = storageFactory;
         _isApplicationException = isApplicationException;
         _moduleInitializer = moduleInitializer;
-        Version = version;
     }
 
     public static new WalletApplication Current => (WalletApplication)ServiceProvider.Current;
-
-    public Version Version { get; }
 
     public ThemeOption Theme { get; set; }
 
@@ -32,11 +27,6 @@ public sealed class WalletApplication : ServiceProvider
     public bool IsHighContrast()
     {
         return HighContrast;
-    }
-
-    public bool IsConnected()
-    {
-        return _isConnected();
     }
 
     public FileStorage CreateStorage()
@@ -62,7 +52,7 @@ public sealed class WalletApplication : ServiceProvider
         container.BindToConstant(typeof(WalletApplication), this);
         container.BindToConstant(typeof(PageOptions), new PageOptions());
         container.BindToConstant(typeof(PageStateStore), new PageStateStore());
-        container.BindToConstant(typeof(PageFactory), new PageFactory(mappings));
+        container.BindToConstant(typeof(PageFactory), new PageFactory());
         var navigation = new NavigationService();
         container.BindToConstant(typeof(NavigationService), navigation);
         container.BindToConstant(typeof(IOperationManager), navigation);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
@@ -24,11 +23,7 @@ public sealed class ActivityMediator
 
 public interface IDrawerPage
 {
-    Type GetDataType(CallContext context);
-
     IWebViewHandle ResolveViewModel(CallContext context);
-
-    void ToggleDrawer();
 }
 
 public interface IBackKeyAware
@@ -64,7 +59,6 @@ public abstract class ActivityHost : BindableActivity, IActivityView, ActivityRe
     public const string ViewModelIdExtra = "ViewModelId";
 
     private static Activity _dialogActivity;
-    private static object _activeDialog;
     private readonly int? _layoutId;
 
     protected Android.Support.V7.Widget.Toolbar _toolbar;
@@ -95,12 +89,7 @@ public abstract class ActivityHost : BindableActivity, IActivityView, ActivityRe
 
     public static object GetActiveDialog()
     {
-        return _activeDialog;
-    }
-
-    public static void SetActiveDialog(object dialog)
-    {
-        _activeDialog = dialog;
+        return Dialog.Showing.Count == 0 ? null : Dialog.Showing[Dialog.Showing.Count - 1];
     }
 
     void ActivityRestorer.OnCreateBase(Bundle savedInstanceState)
@@ -198,13 +187,7 @@ public static class ContextHelpers
 
     public static Activity GetActivity(Android.Content.Context context)
     {
-        while (context != null)
-        {
-            if (context is Activity activity)
-                return activity;
-            context = (context as Android.Content.ContextWrapper)?.BaseContext;
-        }
-        return null;
+        return context as Activity;
     }
 
     public static LayoutInflater GetLayoutInflater(Activity activity)

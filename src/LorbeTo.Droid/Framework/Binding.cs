@@ -16,8 +16,6 @@ public interface IViewBindable
 
 public interface IDataBindable<T>
 {
-    T GetVideoData();
-
     void SetVideoData(T value);
 }
 
@@ -55,16 +53,10 @@ public static class AttachedMembers
 {
     public abstract class View
     {
-        protected View()
-        {
-        }
     }
 
     public abstract class ViewGroup : View
     {
-        protected ViewGroup()
-        {
-        }
     }
 
     public static class ViewGroupMembers
@@ -141,11 +133,9 @@ public sealed class DisplaySettings
 {
     public static readonly DisplaySettings Instance = new DisplaySettings();
 
-    public OrientationMode Orientation { get; set; }
-
     public OrientationMode GetOrientation()
     {
-        return Orientation;
+        return OrientationMode.Portrait;
     }
 }
 
@@ -178,18 +168,12 @@ public static class BindingSettings
 {
     private static readonly ResourceResolver Resources = new ResourceResolver();
 
-    public static bool CompiledAccessors { get; private set; }
-
-    public static bool CompiledDelegates { get; private set; }
-
     public static void SetCompiledAccessors(bool value)
     {
-        CompiledAccessors = value;
     }
 
     public static void SetCompiledDelegates(bool value)
     {
-        CompiledDelegates = value;
     }
 
     public static ResourceResolver GetResourceResolver()

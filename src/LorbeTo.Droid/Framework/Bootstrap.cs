@@ -158,17 +158,11 @@ public static class AndroidBindingModule
 
 public static class Tools
 {
-    public static bool IsDebug { get; private set; }
-
-    public static bool IsPrecompiled { get; private set; }
-
     public static void Initialize(bool isDebug)
     {
-        IsDebug = isDebug;
     }
 
     public static void SetPrecompiled(bool value)
     {
-        IsPrecompiled = value;
     }
 }

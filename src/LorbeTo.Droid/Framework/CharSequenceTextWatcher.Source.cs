@@ -1,13 +1,9 @@
-using System;
 using System.Collections;
 using Android.Text;
 using Android.Widget;
 
 public interface ICharSource
 {
-    event EventHandler TextChanged;
-
-    int GetLength();
 }
 
 public partial class CharSequenceTextWatcher
@@ -19,8 +15,6 @@ public partial class CharSequenceTextWatcher
         this.view = view;
         view.AddTextChangedListener(this);
     }
-
-    public event EventHandler TextChanged;
 
     public int Count => GetLength();
 
@@ -43,7 +37,6 @@ public partial class CharSequenceTextWatcher
 
     public void AfterTextChanged(IEditable s)
     {
-        TextChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public void BeforeTextChanged(Java.Lang.ICharSequence s, int start, int count, int after)

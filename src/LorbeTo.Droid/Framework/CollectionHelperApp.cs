@@ -31,12 +31,12 @@ public static class CollectionHelperApp
 
         public static void Show(ErrorType presenter, string message, ErrorSeverity severity, ErrorCategory category, object argument)
         {
-            presenter.Show(message, severity, category, argument);
+            presenter.Show(message, severity);
         }
 
         public static void Report(ErrorType presenter, string message, ErrorSeverity severity, ErrorCategory category, object argument)
         {
-            presenter.Show(message, severity, category, argument);
+            presenter.Show(message, severity);
         }
 
         public static void Restore(ServiceProvider provider, IWebViewHandle viewModel, bool animated, object parameter)

@@ -160,8 +160,7 @@ public static class Dispatcher
 
 public enum DispatchPriority
 {
-    Normal,
-    High
+    Normal
 }
 
 public sealed class ThreadManager

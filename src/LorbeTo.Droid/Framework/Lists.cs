@@ -3,32 +3,14 @@ using System.Collections.Generic;
 
 public class ListItem<T>
 {
-    public ListItem(T item)
-    {
-        Item = item;
-    }
-
-    public T Item { get; }
 }
 
 public interface ISelectionSource<T>
 {
-    T SelectedItem { get; set; }
-
-    event TypedEventHandler<ISelectionSource<T>, SelectionChangedEventArgs<T>> SelectedItemChanged;
 }
 
 public sealed class SelectionChangedEventArgs<T> : EventArgs
 {
-    public SelectionChangedEventArgs(T oldItem, T newItem)
-    {
-        OldItem = oldItem;
-        NewItem = newItem;
-    }
-
-    public T OldItem { get; }
-
-    public T NewItem { get; }
 }
 
 public class SelectableList<T> : ISelectionSource<T> where T : class
@@ -46,9 +28,8 @@ public class SelectableList<T> : ISelectionSource<T> where T : class
         {
             if (_selectedItem == value)
                 return;
-            T old = _selectedItem;
             _selectedItem = value;
-            SelectedItemChanged?.Invoke(this, new SelectionChangedEventArgs<T>(old, value));
+            SelectedItemChanged?.Invoke(this, new SelectionChangedEventArgs<T>());
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -143,10 +142,7 @@ public sealed class CallContext
 
     public CallContext(object source)
     {
-        Source = source;
     }
-
-    public object Source { get; }
 
     public void AddParameter(string key, object value)
     {
@@ -171,7 +167,6 @@ public sealed class ViewMappingItem
         ViewModelType = viewModelType;
         ViewType = viewType;
         Name = name ?? "";
-        Uri = uri;
     }
 
     public Type ViewModelType { get; }
@@ -179,8 +174,6 @@ public sealed class ViewMappingItem
     public Type ViewType { get; }
 
     public string Name { get; }
-
-    public Uri Uri { get; }
 }
 
 public interface IViewMappingProvider
@@ -226,12 +219,10 @@ public interface IViewModelProvider
 
 public sealed class ViewModelProvider : IViewModelProvider
 {
-    private readonly PageOptions _options;
     private readonly ServiceContainer _container;
 
     public ViewModelProvider(PageOptions options, ServiceContainer container)
     {
-        _options = options;
         _container = container;
     }
 
@@ -366,12 +357,6 @@ public sealed class PageOptions
 
 public sealed class PageFactory
 {
-    public PageFactory(IViewMappingProvider mappings)
-    {
-        Mappings = mappings;
-    }
-
-    public IViewMappingProvider Mappings { get; }
 }
 
 public interface IOperationManager

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
@@ -76,15 +75,12 @@ public enum NotificationActionMode
 public enum PasswordStrength
 {
     Invalid,
-    Weak,
-    Medium,
     Strong
 }
 
 public enum NetworkType
 {
-    MainNet,
-    TestNet
+    MainNet
 }
 
 public sealed class MemberExpressionInfo
@@ -175,9 +171,6 @@ public static class TaskRunner
 
 public interface IErrorTracker
 {
-    void TrackError(Exception exception, System.Collections.Generic.IDictionary<string, string> properties);
-
-    void TrackException(Exception exception);
 }
 
 public sealed class OfflineException : Exception

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Views;
-using SelnerexMobile.JavaSupport;
 
 public static partial class SvgViewExtensions
 {

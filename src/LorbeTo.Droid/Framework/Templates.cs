@@ -8,8 +8,6 @@ public class BindingTemplate
 
     public string BindingText { get; private set; }
 
-    public IReadOnlyList<BindingTemplate> Children => _children;
-
     public void Binding(string text)
     {
         BindingText = text;
@@ -68,15 +66,9 @@ public class BindingTemplate
 
 public sealed class CommandBinding : BindingTemplate
 {
-    private readonly List<object> _expressions = new List<object>();
-
     public string Target { get; private set; }
 
     public string Source { get; private set; }
-
-    public string ModeText { get; private set; }
-
-    public IReadOnlyList<object> Expressions => _expressions;
 
     public void TargetPath(string path)
     {
@@ -90,17 +82,10 @@ public sealed class CommandBinding : BindingTemplate
 
     public void Mode(string mode)
     {
-        ModeText = mode;
-    }
-
-    public void Expression(string expression)
-    {
-        _expressions.Add(expression);
     }
 
     public void Expression(object expression)
     {
-        _expressions.Add(expression);
     }
 }
 

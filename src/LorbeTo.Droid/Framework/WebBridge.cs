@@ -4,10 +4,6 @@ using System.Threading.Tasks;
 
 public interface IPageInfo
 {
-    string GetWebViewTitle();
-
-    string GetPageUrl();
-
     string ou();
 }
 

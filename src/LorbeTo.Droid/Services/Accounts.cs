@@ -17,7 +17,6 @@ public interface IDisplayInfo
 
 public interface IInitializable
 {
-    Task InitializeAsync();
 }
 
 public interface IVerifiable
@@ -172,18 +171,14 @@ public abstract class AccountBase : IIdentifiable, IDisposable
 {
     public const int CurrentVersion = 7;
 
-    private readonly IAccountStore m_Accounts;
     private readonly IKeyStorage m_KeyStorage;
     private readonly ICryptoContext m_CryptoContext;
-    private readonly INetworkService m_NetworkService;
     private readonly List<object> m_KeyEntries = new List<object>();
 
-    protected AccountBase(IAccountStore accounts, IKeyStorage keyStorage, ICryptoContext cryptoContext, INetworkService networkService, string id, int network, bool isLegacy)
+    protected AccountBase(IKeyStorage keyStorage, ICryptoContext cryptoContext, string id, int network, bool isLegacy)
     {
-        this.m_Accounts = accounts;
         this.m_KeyStorage = keyStorage;
         this.m_CryptoContext = cryptoContext;
-        this.m_NetworkService = networkService;
         this.Id = id;
         this.Network = network;
         this.IsLegacy = isLegacy;

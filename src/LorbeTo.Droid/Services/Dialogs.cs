@@ -1,4 +1,3 @@
-using System;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Widget;
@@ -22,7 +21,7 @@ public class ErrorArgument
 
 public class ErrorType
 {
-    public void Show(string message, ErrorSeverity severity, ErrorCategory category, object argument)
+    public void Show(string message, ErrorSeverity severity)
     {
         ToastLength length = severity == ErrorSeverity.Default ? ToastLength.Short : ToastLength.Long;
         Android.App.Application.SynchronizationContext.Post(state => Toast.MakeText(Android.App.Application.Context, message, length).Show(), null);
@@ -31,23 +30,15 @@ public class ErrorType
 
 public class ErrorHandler
 {
-    private readonly IAlertService m_AlertService;
-    private readonly ErrorType m_ErrorType;
-
     public ErrorHandler(IAlertService alertService, ErrorType errorType)
     {
-        this.m_AlertService = alertService;
-        this.m_ErrorType = errorType;
     }
 }
 
 public class MessagePresenter : IDialogHost
 {
-    private readonly IViewModelProvider m_ViewModelProvider;
-
     public MessagePresenter(IViewModelProvider viewModelProvider)
     {
-        this.m_ViewModelProvider = viewModelProvider;
     }
 
     public async Task<bool> ShowAsync(string title, string message, string okText, string cancelText)
@@ -89,15 +80,7 @@ public class DialogService : IDialogService
 
 public class MessageBoxService : IAlertService
 {
-    private readonly IDialogHost m_Host;
-
     public MessageBoxService(IDialogHost host)
     {
-        this.m_Host = host;
-    }
-
-    public Task ShowAsync(string message, string title)
-    {
-        return this.m_Host.ShowAsync(title, message, "OK", null);
     }
 }

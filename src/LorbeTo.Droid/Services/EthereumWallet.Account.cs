@@ -3,7 +3,7 @@ using System;
 public sealed partial class EthereumWallet
 {
     public EthereumWallet(IAccountStore accounts, IKeyStorage keyStorage, ICryptoContext cryptoContext, INetworkService networkService, string id, string name, int network, bool isLegacy, string address, int accountIndex)
-        : base(accounts, keyStorage, cryptoContext, networkService, id, network, isLegacy)
+        : base(keyStorage, cryptoContext, id, network, isLegacy)
     {
         _name = name;
         _address = address;

@@ -13,10 +13,7 @@ public interface IHasDisplayName
     string DisplayName { get; }
 }
 
-public interface IIdentifiable
-{
-    string Id { get; }
-}
+public interface IIdentifiable { }
 
 public interface IDialogHost
 {
@@ -28,22 +25,14 @@ public interface IDialogService
     Task<bool> ConfirmAsync(string title, string message, string okText, string cancelText);
 }
 
-public interface IAlertService
-{
-    Task ShowAsync(string message, string title);
-}
+public interface IAlertService { }
 
 public interface ISettingsStore
 {
     string AppCenterSecret { get; }
 }
 
-public interface ISecureStorage
-{
-    Task<string> ReadAsync(string name);
-
-    Task<bool> WriteAsync(string name, string content);
-}
+public interface ISecureStorage { }
 
 public interface IAccountStore
 {

@@ -38,30 +38,6 @@ public class FileStorage : ISecureStorage
             return s_Names.ToList();
         }
     }
-
-    public async Task<string> ReadAsync(string name)
-    {
-        if (!await StorageAccess.CheckReadAsync().ConfigureAwait(false) || !GetNames().Contains(name))
-        {
-            return null;
-        }
-        return File.ReadAllText(Path.Combine(RootPath, name));
-    }
-
-    public async Task<bool> WriteAsync(string name, string content)
-    {
-        if (!await StorageAccess.CheckWriteAsync().ConfigureAwait(false))
-        {
-            return false;
-        }
-        Directory.CreateDirectory(RootPath);
-        File.WriteAllText(Path.Combine(RootPath, name), content);
-        lock (s_Lock)
-        {
-            s_Names?.Add(name);
-        }
-        return true;
-    }
 }
 
 public static class StorageAccess

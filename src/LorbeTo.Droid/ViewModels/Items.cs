@@ -92,12 +92,7 @@ public class AppItem
     public AmountFormat Balance { get; set; }
 }
 
-public class TokenEntry
-{
-    public string Name { get; set; }
-
-    public string Symbol { get; set; }
-}
+public class TokenEntry { }
 
 public enum TransactionType
 {
@@ -137,22 +132,11 @@ public class ThemeOption
 
 public class LanguageOption
 {
-    public LanguageOption(string name)
-    {
-        this.Name = name;
-    }
-
     public string Name { get; }
 }
 
 public class CurrencyOption
 {
-    public CurrencyOption(string name, string symbol)
-    {
-        this.Name = name;
-        this.Symbol = symbol;
-    }
-
     public string Name { get; }
 
     public string Symbol { get; }
@@ -160,11 +144,6 @@ public class CurrencyOption
 
 public class SortOption
 {
-    public SortOption(string name)
-    {
-        this.Name = name;
-    }
-
     public string Name { get; }
 }
 

@@ -5,17 +5,11 @@ using System.Windows.Input;
 
 public class ContextFourteen : PageBase
 {
-    private readonly IBalanceProvider m_BalanceProvider;
-    private readonly IWalletProvider m_WalletProvider;
-    private readonly PageOptions m_Options;
     private AmountFormat m_TotalValue;
     private bool m_IsNeedBackup;
 
     public ContextFourteen(IBalanceProvider balanceProvider, IWalletProvider walletProvider, PageOptions options)
     {
-        this.m_BalanceProvider = balanceProvider;
-        this.m_WalletProvider = walletProvider;
-        this.m_Options = options;
         this.Coins = new ObservableList<CoinItemContext>();
         this.MenuItems = new List<MenuAction>();
         this.TotalValue = new AmountFormat(0m, null);
@@ -88,15 +82,8 @@ public class ContextFourteen : PageBase
 
 public class CoinItemContext
 {
-    private readonly IWalletProvider m_WalletProvider;
-    private readonly IBalanceProvider m_BalanceProvider;
-    private readonly PageOptions m_Options;
-
     public CoinItemContext(IWalletProvider walletProvider, IBalanceProvider balanceProvider, PageOptions options)
     {
-        this.m_WalletProvider = walletProvider;
-        this.m_BalanceProvider = balanceProvider;
-        this.m_Options = options;
         this.Balance = new AmountFormat(null, null);
         this.DefaultCoinBalance = new AmountFormat(null, null);
         this.CurrencyBalance = new AmountFormat(null, null);
@@ -115,13 +102,8 @@ public class CoinItemContext
 
 public class WalletDetailsContext : PageBase
 {
-    private readonly ITokenProvider m_TokenProvider;
-    private readonly PageOptions m_Options;
-
     public WalletDetailsContext(ITokenProvider tokenProvider, PageOptions options)
     {
-        this.m_TokenProvider = tokenProvider;
-        this.m_Options = options;
         this.Items = new ObservableList<TransactionItem>();
         this.TotalValue = new AmountFormat(null, null);
         this.RefreshCommand = new ActionCommand(parameter => this.ErrorMessage = null);
@@ -145,13 +127,8 @@ public class WalletDetailsContext : PageBase
 
 public class WelcomeContext : PageBase
 {
-    private readonly IWalletProvider m_WalletProvider;
-    private readonly IImportService m_ImportService;
-
     public WelcomeContext(IWalletProvider walletProvider, IImportService importService)
     {
-        this.m_WalletProvider = walletProvider;
-        this.m_ImportService = importService;
         this.NewWalletCommand = new ActionCommand(parameter => throw new NotImplementedException());
         this.ImportWalletCommand = new ActionCommand(parameter => throw new NotImplementedException());
         this.WatchWalletCommand = new ActionCommand(parameter => throw new NotImplementedException());
@@ -166,23 +143,15 @@ public class WelcomeContext : PageBase
 
 public class ReceiveContext : PageBase
 {
-    private readonly PageOptions m_Options;
-    private readonly IWalletProvider m_WalletProvider;
-
     public ReceiveContext(PageOptions options, IWalletProvider walletProvider)
     {
-        this.m_Options = options;
-        this.m_WalletProvider = walletProvider;
     }
 }
 
 public class DrawerPageContext : PageBase
 {
-    private readonly IAppDirectory m_Directory;
-
     public DrawerPageContext(IAppDirectory directory)
     {
-        this.m_Directory = directory;
     }
 
     public string DrawerTitle => "DApps";

@@ -31,8 +31,6 @@ public interface IBufferWriter<T> : IDisposable
 
 public interface IBufferProvider
 {
-    IBufferWriter<T> CreateBuffer<T>(int? capacity = null);
-
     IBuffer<T> WrapSequence<T>(IEnumerable<T> array, bool clear);
 }
 

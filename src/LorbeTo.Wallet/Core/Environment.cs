@@ -10,9 +10,6 @@ public interface INetworkSettings
 
 public interface IEntropySource
 {
-    void GetBytes(byte[] buffer);
-
-    IBuffer<byte> GetSecureBytes(int count);
 }
 
 /// <summary>
@@ -26,21 +23,6 @@ public sealed class MainNetworkSettings : INetworkSettings
     }
 }
 
-/// <summary>
-/// Random bytes from the native library, into a managed array or a native buffer.
-/// </summary>
 public sealed class NativeEntropySource : IEntropySource
 {
-    public void GetBytes(byte[] buffer)
-    {
-        if (!NativeWalletMethods.GenerateSeed(buffer, (nuint)buffer.Length))
-        {
-            NativeGuard.ThrowForErrorCode(WalletErrorCode.ErrorCode2);
-        }
-    }
-
-    public IBuffer<byte> GetSecureBytes(int count)
-    {
-        return BufferFactory2.BytesFromHandle(NativeGuard.EnsureValid(NativeWalletMethods.GenerateSeedSecure((nuint)count), WalletErrorCode.ErrorCode3));
-    }
 }

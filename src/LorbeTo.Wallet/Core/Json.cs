@@ -46,7 +46,6 @@ public sealed class JsonObject : IJsonValue
 
     public IJsonValue this[string name]
     {
-        get => JsonQuery.Wrap(this.m_Object[name]);
         set => this.m_Object[name] = value == null ? JValue.CreateNull() : value.Token;
     }
 

@@ -25,33 +25,21 @@ public sealed class RandomKeyGenerator : RandomKeyProduct
 {
     public RandomKeyGenerator(INetworkSettings networkSettings, IEntropySource entropySource)
     {
-        this.NetworkSettings = networkSettings;
-        this.EntropySource = entropySource;
     }
-
-    public INetworkSettings NetworkSettings { get; }
-
-    public IEntropySource EntropySource { get; }
 }
 
 public sealed class NodeKeyWrapper : NodeKeyProduct
 {
     public NodeKeyWrapper(NetworkKind network)
     {
-        this.Network = network;
     }
-
-    public NetworkKind Network { get; }
 }
 
 public sealed class DirectKeyFactory : ListKeyProduct
 {
     public DirectKeyFactory(INetworkSettings networkSettings)
     {
-        this.NetworkSettings = networkSettings;
     }
-
-    public INetworkSettings NetworkSettings { get; }
 }
 
 public sealed class DerivedKeyFactory : IDerivedKeyProduct

@@ -35,8 +35,6 @@ public interface IPublicKey : IKey<IPublicKey>
 public interface IKeyCollection
 {
     IReadOnlyList<NativeKeyItem> Keys { get; }
-
-    bool Validate(IAddressSpec spec, ServiceResolver resolver);
 }
 
 /// <summary>

@@ -10,7 +10,6 @@ public interface IMnemonicArray : IEnumerable<char>
 
 public interface IMnemonicGenerator
 {
-    MnemonicStrength EvaluateStrength(IMnemonicArray mnemonicArray);
 }
 
 public enum MnemonicStrength
