@@ -8,6 +8,7 @@
 
 HIDDEN extern secp256k1_context *ctx;
 HIDDEN wbuf *wb_new(const void *data, size_t len);
+HIDDEN wbuf *wb_pub(wbuf *b, int pub); /* marks b as made (1) or not (0) as a public key */
 HIDDEN const uint8_t *wb_data(const wbuf *b, size_t *len);
 HIDDEN char *wb_utf8(const wbuf *b, size_t *outLen); /* malloc'd NUL-terminated UTF-8 of a char buffer */
 HIDDEN void free_secret(void *p, size_t len);

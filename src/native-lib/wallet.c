@@ -44,6 +44,7 @@ struct wbuf
 {
     size_t len, cap;
     uint8_t *p;
+    int pub; /* made as a public key: never taken as a key buffer */
 };
 
 wbuf *s0(int capacity)
@@ -53,6 +54,7 @@ wbuf *s0(int capacity)
     if (!b)
         return NULL;
     b->len = 0;
+    b->pub = 0;
     b->cap = cap;
     b->p = malloc(cap);
     if (!b->p)
@@ -90,7 +92,7 @@ int s2(wbuf *b, uint8_t v)
 
 wbuf *s3(const wbuf *b)
 {
-    return b ? wb_new(b->p, b->len) : NULL;
+    return b ? wb_pub(wb_new(b->p, b->len), b->pub) : NULL;
 }
 
 int s4(wbuf *b, size_t i, uint8_t v)
@@ -131,6 +133,13 @@ wbuf *wb_new(const void *data, size_t len)
         memcpy(b->p, data, len);
         b->len = len;
     }
+    return b;
+}
+
+wbuf *wb_pub(wbuf *b, int pub)
+{
+    if (b)
+        b->pub = pub;
     return b;
 }
 
@@ -194,7 +203,7 @@ void free_secret(void *p, size_t len)
 
 int take_key(wbuf *key, int fresh, uint8_t out[32])
 {
-    int ok = key && key->len >= 32;
+    int ok = key && !key->pub && (key->len == 32 || (key->len == 33 && key->p[32] == 1));
     if (ok)
         memcpy(out, key->p, 32);
     if (fresh)
@@ -664,7 +673,7 @@ wbuf *bip32GetKey(const bnode *node, int isPrivate)
 {
     if (!node || (isPrivate && !node->has_priv))
         return NULL;
-    return isPrivate ? wb_new(node->priv, 32) : wb_new(node->pub, 33);
+    return isPrivate ? wb_new(node->priv, 32) : wb_pub(wb_new(node->pub, 33), 1);
 }
 
 void bip32GetHash160(const bnode *node, uint8_t *hash20)
@@ -751,7 +760,7 @@ wbuf *ecPrivateKeyToPublicKey(wbuf *key, int fresh)
     uint8_t priv[32], pub[33];
     int ok = take_key(key, fresh, priv) && ec_pub(priv, pub, 1);
     sodium_memzero(priv, 32);
-    return ok ? wb_new(pub, 33) : NULL;
+    return ok ? wb_pub(wb_new(pub, 33), 1) : NULL;
 }
 
 wbuf *ecPublicKeyDecompress(const wbuf *pub)
@@ -762,7 +771,7 @@ wbuf *ecPublicKeyDecompress(const wbuf *pub)
     if (!pub || !secp256k1_ec_pubkey_parse(ctx, &pk, pub->p, pub->len) ||
         !secp256k1_ec_pubkey_serialize(ctx, out, &len, &pk, SECP256K1_EC_UNCOMPRESSED))
         return NULL;
-    return wb_new(out, 65);
+    return wb_pub(wb_new(out, 65), 1);
 }
 
 int ecGetHash160(const wbuf *pub, uint8_t *hash20)
@@ -850,5 +859,5 @@ wbuf *ecRecover(const uint8_t *hash32, const uint8_t *sig65, uint8_t recid)
         !secp256k1_ecdsa_recover(ctx, &pk, &sig, hash32) ||
         !secp256k1_ec_pubkey_serialize(ctx, out, &len, &pk, SECP256K1_EC_UNCOMPRESSED))
         return NULL;
-    return wb_new(out, 65);
+    return wb_pub(wb_new(out, 65), 1);
 }

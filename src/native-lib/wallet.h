@@ -7,7 +7,9 @@
  * - A char buffer holds UTF-16LE text (2 bytes a char, low byte first). Words and passwords come
  *   in as char buffers; native code converts them to UTF-8 for BIP39, PBKDF2, scrypt and BIP38.
  * - A key buffer is a private key of 32 bytes, or 33 with a trailing 0x01 meaning "compressed"
- *   (WIF style); only the first 32 bytes are the secret.
+ *   (WIF style); only the first 32 bytes are the secret. A buffer made as a public key (bip32GetKey
+ *   with isPrivate 0, ecPrivateKeyToPublicKey, ecPublicKeyDecompress, ecRecover, and copies of
+ *   them) is never taken as a key buffer: signing with it fails.
  * - "fresh" (C# bool, the key's HasHandle): true means the key buffer was made for this call
  *   (bip32GetKey copy) and is freed (s6) by the callee after use, on success and failure alike;
  *   false means the callee leaves it alone.

@@ -219,6 +219,23 @@ public class SigningTests
         }
     }
 
+    [Fact]
+    public async Task WatchOnlyKeyIsRefusedAndItsPrivateKeySigns()
+    {
+        PrivateKeyType signer = Context.CastTo<PrivateKeyType>(null, null);
+        byte[] message = Encoding.UTF8.GetBytes("hello wallet");
+        using (var key = (PrivateKey)Key("m/44'/60'/0'/0/0"))
+        using (IPublicKey node = key.ToPublicKey())
+        using (IKeyOperations watchOnly = Context.Decode(FormatKeys.ExtendedPublicKey, Context.Encode(FormatKeys.ExtendedPublicKey, (IKeyOperations)node, null, true), null, true))
+        {
+            await Assert.ThrowsAsync<WalletSecurityException>(() => signer.SignDataAsync(watchOnly, 1, message, false));
+            using (IKeyOperations recovered = signer.RecoverKey(Context, message, await signer.SignDataAsync(key, 1, message, false)))
+            {
+                Assert.Equal(EthAddress, recovered.ToAddressString(IPrivateKeyExport.AddressSpec));
+            }
+        }
+    }
+
     private static Transfer EdTransfer(AccountAddress spec, int dataLength)
     {
         return new Transfer { Sender = spec, Recipient = "5GrwvaEF5zXb26Fz9rcQpDWS57CtERHpNehXCPcNoHGKutQY", Amount = 1.5m, Fee = 0.01m, DataHex = "0x" + new string('7', dataLength * 2), MemoHex = "6d656d6f", Nonce = 3, Timestamp = 1700000000, Version = 1 };
