@@ -59,6 +59,8 @@ public static partial class Resource
         public const int collectible_detail_video_page = 2131361802;
         public const int wallet_security_dialog = 2131361803;
         public const int wallet_security_dialog_fingerprint = 2131361804;
+        public const int drawer_row = 2131361805;
+        public const int menu_item_row = 2131361806;
         public const int seven_page = 2131361887;
         public const int nine_page = 2131361888;
         public const int eleven_page = 2131361889;

@@ -250,6 +250,8 @@ public class SettingsActivity : ActivityHost, IDrawerPage, IBindable, IBackKeyAw
             }
 
             Logger.SetBindings<SettingsActivity>(this, "NotificationCount $notifications.NotificationCount", null, null);
+            // The shell opens on the drawer's first page.
+            PageNavigator.Navigate(((MainViewModel)DataContext).Pages[0], null);
         }
         else
         {

@@ -74,6 +74,20 @@ public class MediaBrowserTests
     }
 
     [Fact]
+    public void BrowserPageAddressFollowsTheLoadedPage()
+    {
+        var shell = MediaApp.Shell();
+        var main = (MainViewModel)((IBindable)shell).DataContext;
+        var browser = main.Pages.OfType<ContextEight>().Single();
+        main.OpenPageCommand.Execute(browser);
+        var web = shell.FindViewById<WebView>(Resource.Id.web_view);
+        ((WebViewPresenter)web.Listener).LoadPage("https://a.example/", false);
+        MediaApp.RunUntil(() => browser.SearchText == "https://a.example/");
+        var address = (EditText)((ViewGroup)shell.FindViewById<ViewGroup>(Resource.Id.content_frame).GetChildAt(0)).GetChildAt(0);
+        Assert.Equal(("https://a.example/", false), (address.Text, browser.IsBusy));
+    }
+
+    [Fact]
     public void BrowserLoadsPagesInjectsBridgeAndAnswersWalletCalls()
     {
         var (web, presenter, tabs) = OpenBrowser();

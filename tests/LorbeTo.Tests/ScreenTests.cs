@@ -7,6 +7,7 @@ using Android.Support.V4.Widget;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Views.InputMethods;
+using Android.Widget;
 using Plugin.Connectivity;
 using SelnerexMobile.JavaSupport;
 using Xunit;
@@ -72,6 +73,29 @@ public class ScreenTests
         Dispatcher.Resolve<IViewMappingProvider>().AddMapping(new ViewMappingItem(typeof(TPage), typeof(TView), "", null));
         ReflectionRegistry.AddConstructor(typeof(TView), args => create(), new Type[0]);
         ReflectionRegistry.AddSetter<object>(typeof(TView), "DataContext", true, (target, value) => setDataContext((TView)target, value));
+    }
+
+    [Fact]
+    public void ShellOpensOnTheFirstDrawerPageAndARowOpensItsPage()
+    {
+        var shell = Relaunch(new Intent(Intent.ActionMain));
+        var main = (MainViewModel)shell.DataContext;
+        var wallet = Assert.IsType<ContextFourteen>(main.GetContent());
+        var page = (ViewGroup)Screen(shell);
+        var coins = (RecyclerView)page.GetChildAt(4);
+        Assert.Equal(("0", ViewStates.Gone), (((TextView)page.GetChildAt(0)).Text, coins.Visibility));
+        OnMain(() => wallet.Coins.Add(new CoinItemContext(null, null, null) { Balance = new AmountFormat(2.5m, null) }));
+        Assert.Equal((ViewStates.Visible, "2.5"), (coins.Visibility, ((TextView)((ViewGroup)coins.GetChildAt(0)).GetChildAt(0)).Text));
+        Assert.IsType<HeaderFooterAdapter>(coins.GetAdapter());
+
+        var menu = shell.FindViewById(Resource.Id.layout_menu);
+        var rows = (RecyclerView)((ViewGroup)menu).GetChildAt(0);
+        Assert.Equal(new[] { "Wallet", "Browser", "DApps", "Settings" }, Enumerable.Range(0, rows.ChildCount).Select(i => ((TextView)rows.GetChildAt(i)).Text));
+        shell.ToggleDrawer();
+        OnMain(() => rows.GetChildAt(1).PerformClick());
+        Assert.Same(main.Pages[1], main.GetContent());
+        Assert.NotNull(Screen(shell).FindViewById(Resource.Id.web_view));
+        Assert.False(shell.FindViewById<DrawerLayout>(Resource.Id.drawer_view).IsDrawerOpen(menu));
     }
 
     [Fact]
@@ -372,6 +396,9 @@ public class ScreenTests
             Application.Launch(new Intent(Intent.ActionMain));
             Application.RunPending();
             var shell = (SettingsActivity)Application.Activities.Last();
+            // The wallet page on screen sets the flag itself; the shell's own request is dropped online.
+            shell.Window.ClearFlags(WindowManagerFlags.Secure);
+            typeof(SettingsActivity).GetMethod("SetSecureFlag", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(shell, new object[] { true });
             Assert.False(Secure(shell.Window));
             var item = new RestoreItem();
             ((ICollection<ViewModelItem<object>>)((MainViewModel)shell.DataContext).GetRestoreItems()).Add(item);

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
+using System.Windows.Input;
 
 public sealed class ViewModelFactory
 {
@@ -57,12 +59,33 @@ public sealed class SplashViewModel : DeepLinkViewModel
 public sealed class MainViewModel : PageBase, IViewModelHolder<ViewModelItem<object>>
 {
     private readonly List<ViewModelItem<object>> _restoreItems = new List<ViewModelItem<object>>();
+    private object _selectedItem;
 
-    public object Content { get; set; }
+    // The drawer's pages, in its order; choosing one navigates to it.
+    public MainViewModel(IViewModelProvider provider)
+    {
+        Pages = new[] { typeof(ContextFourteen), typeof(ContextEight), typeof(DrawerPageContext), typeof(ContextFifteen) }.Select(provider.GetViewModel).ToList();
+        OpenPageCommand = new ActionCommand(page => PageNavigator.Navigate((IWebViewHandle)page, null));
+    }
+
+    public IList<IWebViewHandle> Pages { get; }
+
+    public ICommand OpenPageCommand { get; }
+
+    // The page on screen, whose menu the toolbar shows.
+    public object SelectedItem
+    {
+        get => _selectedItem;
+        set
+        {
+            _selectedItem = value;
+            OnPropertyChanged(nameof(SelectedItem));
+        }
+    }
 
     public object GetContent()
     {
-        return Content;
+        return SelectedItem;
     }
 
     public IEnumerable<ViewModelItem<object>> GetRestoreItems()

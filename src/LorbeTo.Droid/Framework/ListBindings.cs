@@ -55,7 +55,11 @@ public static class AttachedMemberChanges
         ["IsSupportAnimation"] = (target, value) => (target as RecyclerView)?.SetItemAnimator(As<bool>(value) ? new DefaultItemAnimator() : null),
         ["LoadMore"] = Listen,
         ["ScrollToTop"] = Listen,
+        ["Menu"] = (target, value) => SetMenu(target as RecyclerView),
     };
+
+    // A menu row runs its action's command with the action's parameter.
+    private static readonly ICommand RunMenuAction = new ActionCommand(item => ((MenuAction)item).Command?.Execute(((MenuAction)item).Parameter));
 
     public static void Set(object target, string name, object value)
     {
@@ -80,10 +84,19 @@ public static class AttachedMemberChanges
         if (recyclerView == null)
             return;
         if (!(recyclerView.GetAdapter() is RecyclerBaseAdapter))
-            new RecyclerBaseAdapter().Attach(recyclerView);
+            new HeaderFooterAdapter().Attach(recyclerView);
         var adapter = (RecyclerBaseAdapter)recyclerView.GetAdapter();
         if (adapter.ItemsSource != items)
             adapter.ItemsSource = items;
+    }
+
+    // Menu (bound to the selected item, so it follows it): the menu MenuTemplateManager.ItemsTemplate builds from the list's data context.
+    private static void SetMenu(RecyclerView list)
+    {
+        if (list == null)
+            return;
+        Dispatcher.Current().SetValue(list, "ItemClick", RunMenuAction);
+        SetItemsSource(list, LorbeTo.Droid.MenuTemplateManager.ItemsTemplate.Build(BindingHelpers.GetDataContext(list), list));
     }
 
     private static void SetBusy(FrameLayout frame, bool busy)

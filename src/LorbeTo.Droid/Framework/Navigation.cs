@@ -265,14 +265,14 @@ public sealed class ViewManager : IViewPresenter
         frame.RemoveAllViews();
         frame.AddView(content);
         if (activity is IBindable { DataContext: MainViewModel main })
-            main.Content = viewModel;
+            main.SelectedItem = viewModel;
         ScreenMessages.Subscribe(view, viewModel);
         if (view is ScreenFragment screen)
         {
             screen.SetIsActive(true);
             screen.SetupScreenAsync();
             if (content.FindViewById(Resource.Id.web_view) != null)
-                new WebViewPresenter(screen, new WalletBridgeFactory());
+                new WebViewPresenter(screen, new WalletBridgeFactory()).SetListener(viewModel as IPageListener);
         }
     }
 }

@@ -87,9 +87,16 @@ public class RecyclerBaseAdapter : RecyclerView.Adapter
         _recyclerView = recyclerView;
     }
 
+    // A row click runs the list's ItemClick command with the row's item, closing the drawer the list sits in.
     public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
     {
-        return new BindableViewHolder(GetLayoutInflater().Inflate(viewType, parent, false));
+        var holder = new BindableViewHolder(GetLayoutInflater().Inflate(viewType, parent, false));
+        holder.ItemView.Click += (sender, args) =>
+        {
+            Dispatcher.Current().TryGetValue(_recyclerView, "ItemClick", out System.Windows.Input.ICommand command);
+            holder.ItemView.InvokeCommandCloseDrawer(command, BindingHelpers.GetDataContext(holder.ItemView));
+        };
+        return holder;
     }
 
     public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)

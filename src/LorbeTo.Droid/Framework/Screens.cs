@@ -29,6 +29,7 @@ public static class ScreenMessages
         // The views the screen and dialog layouts hold beside the first commit's registered ones.
         Type[] view = { typeof(Context), typeof(IAttributeSet) };
         ReflectionRegistry.AddConstructor(typeof(EditText), args => new EditText((Context)args[0], (IAttributeSet)args[1]), view);
+        ReflectionRegistry.AddConstructor(typeof(Button), args => new Button((Context)args[0], (IAttributeSet)args[1]), view);
         ReflectionRegistry.AddConstructor(typeof(SecureEditText), args => new SecureEditText((Context)args[0], (IAttributeSet)args[1]), view);
         ReflectionRegistry.AddConstructor(typeof(TabLayout), args => new TabLayout((Context)args[0], (IAttributeSet)args[1]), view);
         ReflectionRegistry.AddConstructor(typeof(ViewPager), args => new ViewPager((Context)args[0], (IAttributeSet)args[1]), view);

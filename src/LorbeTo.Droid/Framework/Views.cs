@@ -45,7 +45,12 @@ public static class GeneratedBindings
     public static void Register(IModuleContext context)
     {
         ScreenMessages.Register();
-        ReflectionRegistry.AddConstructor(typeof(MainViewModel), args => new MainViewModel(), CompletedTask.Empty<Type>());
+        ReflectionRegistry.AddConstructor(typeof(MainViewModel), args => new MainViewModel((IViewModelProvider)args[0]), new[] { typeof(IViewModelProvider) });
+        ReflectionRegistry.AddGetter<object>(typeof(MainViewModel), "Pages", true, target => ((MainViewModel)target).Pages);
+        ReflectionRegistry.AddGetter<object>(typeof(MainViewModel), "OpenPageCommand", true, target => ((MainViewModel)target).OpenPageCommand);
+        ReflectionRegistry.AddGetter<object>(typeof(MainViewModel), "SelectedItem", true, target => ((MainViewModel)target).SelectedItem);
+        ReflectionRegistry.AddConstructor(typeof(ContextEight), args => new ContextEight(), CompletedTask.Empty<Type>());
+        ReflectionRegistry.AddConstructor(typeof(ContextFifteen), args => new ContextFifteen(), CompletedTask.Empty<Type>());
         ReflectionRegistry.AddConstructor(typeof(ErrorType), args => new ErrorType(), CompletedTask.Empty<Type>());
         ReflectionRegistry.AddConstructor(typeof(ContentFragment), args => new ContentFragment(), CompletedTask.Empty<Type>());
         ReflectionRegistry.AddConstructor(typeof(DialogFragmentView), args => new DialogFragmentView(), CompletedTask.Empty<Type>());

@@ -11,12 +11,11 @@ public class ContextFourteen : PageBase
     public ContextFourteen(IBalanceProvider balanceProvider, IWalletProvider walletProvider, PageOptions options)
     {
         this.Coins = new ObservableList<CoinItemContext>();
+        this.Coins.CollectionChanged += (sender, args) => OnPropertyChanged(nameof(this.IsCoinView));
         this.MenuItems = new List<MenuAction>();
         this.TotalValue = new AmountFormat(0m, null);
         this.RefreshCommand = new ActionCommand(parameter => Refresh());
         this.RemindMeLaterCommand = new ActionCommand(parameter => this.IsNeedBackup = false);
-        this.BackupCommand = new ActionCommand(parameter => throw new NotImplementedException());
-        this.OpenWalletCommand = new ActionCommand(parameter => throw new NotImplementedException());
         this.ChangeCurrencyCommand = new ActionCommand(parameter =>
         {
             this.TotalValue = new AmountFormat(this.TotalValue.Item, (parameter as CurrencyOption)?.Symbol);
@@ -107,7 +106,6 @@ public class WalletDetailsContext : PageBase
         this.Items = new ObservableList<TransactionItem>();
         this.TotalValue = new AmountFormat(null, null);
         this.RefreshCommand = new ActionCommand(parameter => this.ErrorMessage = null);
-        this.ReceiveCommand = new ActionCommand(parameter => throw new NotImplementedException());
     }
 
     public ObservableList<TransactionItem> Items { get; }
@@ -129,9 +127,6 @@ public class WelcomeContext : PageBase
 {
     public WelcomeContext(IWalletProvider walletProvider, IImportService importService)
     {
-        this.NewWalletCommand = new ActionCommand(parameter => throw new NotImplementedException());
-        this.ImportWalletCommand = new ActionCommand(parameter => throw new NotImplementedException());
-        this.WatchWalletCommand = new ActionCommand(parameter => throw new NotImplementedException());
     }
 
     public ICommand NewWalletCommand { get; }
@@ -148,7 +143,7 @@ public class ReceiveContext : PageBase
     }
 }
 
-public class DrawerPageContext : PageBase
+public class DrawerPageContext : ListContext
 {
     public DrawerPageContext(IAppDirectory directory)
     {
@@ -162,9 +157,11 @@ public class ContextFifteen : PageBase
     public string DrawerTitle => "Settings";
 }
 
-public class ContextEight : PageBase
+public class ContextEight : PageBase, IPageListener
 {
     private object m_SelectedItem;
+    private string m_SearchText;
+    private IDisposable m_Loading;
 
     public ContextEight()
     {
@@ -186,9 +183,45 @@ public class ContextEight : PageBase
 
     public IList<MenuAction> MenuItems { get; }
 
-    public string SearchText { get; set; }
+    public string SearchText
+    {
+        get { return this.m_SearchText; }
+        set
+        {
+            if (this.m_SearchText == value)
+            {
+                return;
+            }
+
+            this.m_SearchText = value;
+            OnPropertyChanged(nameof(this.SearchText));
+        }
+    }
 
     public ICommand OpenItemCommand { get; }
+
+    // The browser's page events: the address follows the page, and loading shows as busy.
+    void IPageListener.e0c(string url)
+    {
+        this.SearchText = url;
+    }
+
+    void IPageListener.e0q(int progress)
+    {
+        if (progress < 100)
+        {
+            this.m_Loading = this.m_Loading ?? ShowProgress(null);
+            return;
+        }
+
+        this.m_Loading?.Dispose();
+        this.m_Loading = null;
+    }
+
+    void IPageListener.e01(string url)
+    {
+        this.SearchText = url;
+    }
 }
 
 public class ContextTwenty : PageBase
