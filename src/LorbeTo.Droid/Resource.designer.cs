@@ -101,5 +101,6 @@ public static partial class Resource
     public static partial class String
     {
         public const int app_name = 2131623968;
+        public const int app_center_secret = 2131623969;
     }
 }

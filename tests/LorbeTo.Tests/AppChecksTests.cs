@@ -43,18 +43,26 @@ public class AppChecksTests
     private static CrashReporter Reporter()
     {
         RunningApp.Start();
-        ((ApplicationSettings)Dispatcher.Resolve<ISettingsStore>()).AppCenterSecret = "test-secret";
-        Telemetry.Start();
         return Telemetry.Reporter;
     }
 
     private static int Sent(Exception e) => Crashes.TrackedErrors.Count(t => t.Exception == e);
 
     [Fact]
+    public void UnhandledErrorAfterANormalStartReachesCrashes()
+    {
+        RunningApp.Start();
+        var error = new InvalidOperationException("unhandled");
+        Application.SynchronizationContext.Post(state => throw error, null);
+        Assert.Throws<InvalidOperationException>(() => Application.RunMainLoop(TimeSpan.FromMilliseconds(50)));
+        Assert.Equal(1, Sent(error));
+    }
+
+    [Fact]
     public void CrashHandlerSendsUnhandledErrorsOnceWithTheirJsonAndTheSettingsSecret()
     {
         CrashReporter reporter = Reporter();
-        Assert.Equal("test-secret", AppCenter.AppSecret);
+        Assert.Equal(Dispatcher.Resolve<ISettingsStore>().AppCenterSecret, AppCenter.AppSecret);
         Assert.True(AppCenter.IsStarted(typeof(Analytics)) && AppCenter.IsStarted(typeof(Crashes)));
 
         var error = new InvalidOperationException("boom");

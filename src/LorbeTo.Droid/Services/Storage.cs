@@ -132,7 +132,7 @@ public class ApplicationSettings : ISettingsStore, IAccountStore, IKeyStorage
 {
     private readonly List<IAccount> m_Accounts = new List<IAccount>();
 
-    public string AppCenterSecret { get; set; }
+    public string AppCenterSecret { get; } = Application.Context.Resources.GetString(Resource.String.app_center_secret);
 
     public IList<IAccount> Accounts => this.m_Accounts;
 
