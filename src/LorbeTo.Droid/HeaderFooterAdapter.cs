@@ -140,9 +140,9 @@ public class HeaderFooterAdapter : RecyclerBaseAdapter
             // Extra rows get id -1; a lookup that throws also gives -1.
             if (HasFooter() && position == 0)
                 return -1;
-            if (_headerPosition == position)
+            if (_headerPosition == position - (HasFooter() ? 1 : 0))
                 return -1;
-            if (_contentPosition == position)
+            if (_contentPosition == position - (HasFooter() ? 1 : 0))
                 return -1;
             return base.GetItemId(position);
         }
@@ -159,9 +159,9 @@ public class HeaderFooterAdapter : RecyclerBaseAdapter
             if (HasFooter() && position == 0)
                 return BusyLayoutId;
             // A header that shares the slot with content wins, so that row shows as busy.
-            if (_headerPosition == position)
+            if (_headerPosition == position - (HasFooter() ? 1 : 0))
                 return BusyLayoutId;
-            if (_contentPosition == position)
+            if (_contentPosition == position - (HasFooter() ? 1 : 0))
                 return ContentLayoutId;
             return base.GetItemViewType(position);
         }

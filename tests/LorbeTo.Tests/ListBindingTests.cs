@@ -106,6 +106,20 @@ public class ListBindingTests
     }
 
     [Fact]
+    public void HeaderFooterWithFooterAndContentBindsEachRowToItsOwnItem()
+    {
+        Shell();
+        var list = Rv();
+        SetValue(list, RP.ItemBindProperty, "Visibility IsReadOnly, Converter=BoolToVisibility");
+        var adapter = new HeaderFooterAdapter { ItemTemplateId = R.Layout.coin_item_row, ItemsSource = new[] { Coin(1m) } };
+        adapter.Attach(list);
+        adapter.SetFooter(true);
+        adapter.SetContent("content");
+        Run();
+        Assert.Equal(("1", VS.Gone, -1L), (RowText(list, 1), list.GetChildAt(2).FindViewById(R.Id.content_divider).Visibility, adapter.GetItemId(2)));
+    }
+
+    [Fact]
     public void DAppLoadingDrivesCyclicPager()
     {
         Shell();
