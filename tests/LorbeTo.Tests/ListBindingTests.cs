@@ -164,6 +164,21 @@ public class ListBindingTests
     }
 
     [Fact]
+    public void RefusedBindingLeavesLaterChangesOfItsPageWorking()
+    {
+        Shell();
+        var page = Page(false);
+        var banner = new View(Ctx, null);
+        AddBindingsFromView(banner, page);
+        Assert.Throws<InvalidOperationException>(() => Bind(banner, "Visibility NoSuchMember"));
+        Bind(banner, "Visibility IsNeedBackup, Converter=BoolToVisibility");
+        page.IsNeedBackup = true;
+        Assert.Equal(VS.Visible, banner.Visibility);
+        AddBindingsFromView(banner, Page(false));
+        Assert.Equal(VS.Gone, banner.Visibility);
+    }
+
+    [Fact]
     public void AttachedMembersAct()
     {
         Shell();

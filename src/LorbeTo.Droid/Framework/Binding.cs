@@ -273,6 +273,9 @@ public sealed class Binding
             return false;
         for (int i = start; i < count && value != null; i++)
         {
+            Func<object, object> getter = ReflectionRegistry.GetGetter(value.GetType(), _path[i]);
+            if (getter == null)
+                throw new InvalidOperationException("No registered getter for " + value.GetType().Name + "." + _path[i] + ".");
             if (value is INotifyPropertyChanged notifying)
             {
                 notifying.PropertyChanged += OnSourceChanged;
@@ -282,9 +285,6 @@ public sealed class Binding
             {
                 _listened.Add(value);
             }
-            Func<object, object> getter = ReflectionRegistry.GetGetter(value.GetType(), _path[i]);
-            if (getter == null)
-                throw new InvalidOperationException("No registered getter for " + value.GetType().Name + "." + _path[i] + ".");
             value = getter(value);
         }
         return true;
@@ -314,8 +314,8 @@ public static class BindingBuilder
             if (parts.Length != 2)
                 continue;
             var binding = new Binding(target, parts[0], parts[1].Trim());
-            BindingHelpers.AddBinding(target, binding);
             binding.Update();
+            BindingHelpers.AddBinding(target, binding);
             bindings.Add(binding);
         }
         return bindings;
