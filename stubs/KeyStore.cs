@@ -37,11 +37,11 @@ public static class EthereumNative
 
     public static Task<bool> IsAvailableAsync() => Task.FromResult(s_open);
 
-    // The address of the store's first account key, once one is made.
+    // The address of the store's Ethereum account key (m/44'/60'/0'/0/0), once a key is made.
     public static Task<string> GetAddressAsync()
     {
         lock (s_keys)
-            return Task.FromResult(s_keys.Count == 0 ? null : s_keys[s_keys.Keys.Min()].ToAddressString(IPrivateKeyExport.AddressSpec));
+            return Task.FromResult(s_keys.Count == 0 ? null : Derive("m/44'/60'/0'/0/0").ToAddressString(IPrivateKeyExport.AddressSpec));
     }
 
     public static Task<IKeyOperations> CreateKeyAsync(ICryptoContext context, string path)

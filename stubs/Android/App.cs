@@ -333,6 +333,7 @@ public class AlertDialog : Dialog
     protected AlertDialog(Context context) : base(context) { }
 
     public string Title { get; private set; }
+    public string Message { get; private set; }
 
     // The button for a DialogButtonType (Positive -1, Negative -2); clicking it runs its handler and dismisses.
     public Android.Widget.Button GetButton(int whichButton) => m_buttons.TryGetValue(whichButton, out var button) ? button : null;
@@ -351,7 +352,7 @@ public class AlertDialog : Dialog
         }
 
         public Builder SetTitle(string title) => Add(d => d.Title = title);
-        public Builder SetMessage(string message) => this;
+        public Builder SetMessage(string message) => Add(d => d.Message = message);
         public Builder SetView(View view) => Add(d => d.SetContentView(view));
         public Builder SetCancelable(bool cancelable) => Add(d => d.SetCancelable(cancelable));
         public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => Add(d => d.SetOnDismissListener(listener));
