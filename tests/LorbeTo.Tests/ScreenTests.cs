@@ -96,6 +96,7 @@ public class ScreenTests
         Assert.Same(main.Pages[1], main.GetContent());
         Assert.NotNull(Screen(shell).FindViewById(Resource.Id.web_view));
         Assert.False(shell.FindViewById<DrawerLayout>(Resource.Id.drawer_view).IsDrawerOpen(menu));
+        Assert.Equal(0, shell.FindViewById(Resource.Id.app_root).TranslationX);
     }
 
     [Fact]
