@@ -128,11 +128,11 @@ public sealed class DialogPresenter : Java.Lang.Object, IConnectable, IBindable,
     
     bool View.IOnKeyListener.OnKey(View v, Keycode keyCode, KeyEvent e)
     {
-        if (e.KeyCode == Keycode.Back)
+        if (e.KeyCode == Keycode.Back && e.Action == KeyEventActions.Up)
         {
             ((ICommandSource) GetDataContext)?.BackCommand.Execute(null);
         }
-        // Consumes every key. Back is forwarded to the view model's BackCommand.
+        // Consumes every key. Back is forwarded to the view model's BackCommand once, on key up.
         return true;
     }
 }

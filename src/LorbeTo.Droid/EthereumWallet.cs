@@ -47,7 +47,7 @@ public sealed partial class EthereumWallet : AccountBase, PrivateKeyType, IKeyTy
         // handle returns that entry unchecked.
         var entry = GetMatchingEntry(account);
         var signature = await EthereumNative.SignTransactionAsync(
-            AddressEncoder.EncodeTransaction(to, amount, nonce, gasPrice, gasLimit, data, null),
+            AddressEncoder.EncodeTransaction(to, amount, nonce, gasPrice, gasLimit, data, new AddressEncoder.SignatureParts(new byte[0], new byte[0], chainId)),
             entry.Handle).ConfigureAwait(false);
         return Hex.Encode(signature, true);
     }

@@ -197,7 +197,7 @@ public class PhotoScanner : Java.Lang.Object, ICC
             {
                 await Task.Delay(0.2.Seconds()).ConfigureAwait(false);
                 var selectedImageUri = data!.Data;
-                var imageStream = _activity.ContentResolver!.OpenInputStream(selectedImageUri!);
+                using var imageStream = _activity.ContentResolver!.OpenInputStream(selectedImageUri!);
                 var bmp = await Android.Graphics.BitmapFactory.DecodeStreamAsync(imageStream);
                 imageStream.Close();
                 // Images over 1600 px on either side are scaled down to at most 1600 x 1600,

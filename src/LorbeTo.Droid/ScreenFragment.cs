@@ -31,12 +31,15 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
         set
         {
             // Setting the same context again does nothing, and a null context keeps the current
-            // view.
+            // view; another context gets its own view.
             if (value == _dataContext)
                 return;
             _dataContext = value;
             if (value != null)
+            {
+                InflatedView = null;
                 InflateView();
+            }
         }
     }
 
@@ -258,7 +261,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
     {
         // The tab strip is taken from the screen layout into the host app bar, placed before its
         // last child when there is more than one, so it shows in the shared toolbar area.
-        if (_tabLayout != null)
+        if (_tabLayout != null && SvgViewExtensions.IsAlive(InflatedView))
         {
             AppBarLayout appBar = InflatedView.RootView.FindViewById<AppBarLayout>(2131230769);
             if (appBar != null)
@@ -400,7 +403,7 @@ public class ScreenFragment : IMessageHandler<LoadEvent>, IMessageHandler<ReadyE
             else
                 InflatedView.FindViewById(2131230921)?.RequestFocus();
         }
-        else if (DataContext is InputFieldContext)
+        else if (DataContext is InputFieldContext && SvgViewExtensions.IsAlive(InflatedView))
         {
             InflatedView.FindViewById(2131230796)?.RequestFocus();
         }

@@ -660,7 +660,7 @@ public static partial class SvgViewExtensions
 		if (activity == null)
 			return;
 
-		view.SetPadding(view.Left, activity.GetStatusBarHeight(), view.Right, view.Bottom);
+		view.SetPadding(view.PaddingLeft, activity.GetStatusBarHeight(), view.PaddingRight, view.PaddingBottom);
 	}
 
 	public static string GetVersion()

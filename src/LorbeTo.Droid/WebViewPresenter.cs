@@ -216,8 +216,8 @@ public class WebViewPresenter : Java.Lang.Object, IWebViewListener, IPageInfo, I
         try
         {
             // The token is read when processing starts, so cancellation follows the page current
-            // at that moment.
-            string script = await _browserService.eho(url, _injectJsCancellationToken.Token);
+            // at that moment; before the first page starts there is none to follow.
+            string script = await _browserService.eho(url, _injectJsCancellationToken?.Token ?? CancellationToken.None);
             if (!string.IsNullOrEmpty(script))
                 EvaluateScript(script);
         }

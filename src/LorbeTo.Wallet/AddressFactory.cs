@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Numerics;
 using System.Text;
 using System.Threading.Tasks;
@@ -56,8 +57,7 @@ public class AddressFactory : PrivateKeyType, IKeyType
             throw new NotSupportedException();
         }
 
-        string message = Encoding.UTF8.GetString(messageInput);
-        messageInput = Encoding.UTF8.GetBytes(AddressEncoder.MessageHeader + messageInput.Length.ToString() + message);
+        messageInput = Encoding.UTF8.GetBytes(AddressEncoder.MessageHeader + messageInput.Length.ToString()).Concat(messageInput).ToArray();
         messageInput = BufferExtensions.ComputeKeccak256(messageInput);
 
         nint personalPublicKey = NativeGuard.EnsureValid(NativeWalletMethods.EcRecover(messageInput, signature, GetRecoveryId(signature[64])), WalletErrorCode.ErrorCode34);

@@ -72,12 +72,10 @@ public class Encryptor : ScriptType, IKeyType
 
             return buffer.Flush().ToArray();
         }
-        catch
+        finally
         {
-            // The buffer is disposed here only on failure; the success path returns without
-            // disposing it.
+            // The rented buffer goes back to the pool on success and on failure.
             buffer.Dispose();
-            throw;
         }
     }
 

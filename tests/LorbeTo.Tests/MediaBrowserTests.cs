@@ -88,6 +88,17 @@ public class MediaBrowserTests
     }
 
     [Fact]
+    public void WalletCallBeforeTheFirstPageIsAnswered()
+    {
+        var shell = MediaApp.Shell();
+        PageNavigator.Navigate(new ContextEight(), null);
+        var web = shell.FindViewById<WebView>(Resource.Id.web_view);
+        ((WebViewPresenter)web.Listener).NavigateToUrl("wallet:echo?early");
+        MediaApp.RunUntil(() => web.EvaluatedScripts.Count > 0);
+        Assert.Equal(new[] { "wallet.echo(\"early\")" }, web.EvaluatedScripts);
+    }
+
+    [Fact]
     public void BrowserLoadsPagesInjectsBridgeAndAnswersWalletCalls()
     {
         var (web, presenter, tabs) = OpenBrowser();

@@ -148,6 +148,17 @@ public class ScreenTests
         Send(search, new ReadyEvent());
         Assert.True(Screen(shell).FindViewById(Resource.Id.search_result).IsFocused);
 
+        // A ready message for a screen already torn down leaves its field alone.
+        var field = new InputFieldContext();
+        Open(field);
+        var screen = Screen(shell);
+        var entry = screen.FindViewById(Resource.Id.input_field);
+        Application.RunMainLoop(TimeSpan.FromMilliseconds(200));
+        entry.ClearFocus();
+        screen.Dispose();
+        Send(field, new ReadyEvent());
+        Assert.False(entry.IsFocused);
+
         var list = new ListContext();
         Open(list);
         var focus = Screen(shell).FindViewById(Resource.Id.list_focus);
@@ -174,15 +185,16 @@ public class ScreenTests
     public void ResumablePageShowsTheSecurityDialog()
     {
         var shell = Shell();
-        bool back = false;
-        var page = new ResumablePage { BackCommand = new ActionCommand(p => back = true) };
+        int back = 0;
+        var page = new ResumablePage { BackCommand = new ActionCommand(p => back++) };
         Open(page);
         var key = shell.FindViewById<SecureEditText>(Resource.Id.key_io);
         var overlay = (View)key.Parent;
         Assert.True(key.IsFocused);
         Assert.True(DialogPresenter.Visible);
+        Assert.True(overlay.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, Keycode.Back)));
         Assert.True(overlay.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, Keycode.Back)));
-        Assert.True(back);
+        Assert.Equal(1, back);
         Assert.True(overlay.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, (Keycode)29)));
 
         key.Text = "secret";

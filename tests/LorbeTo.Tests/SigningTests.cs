@@ -67,6 +67,14 @@ public class SigningTests
             Assert.Equal(EthAddress, recovered.ToAddressString(IPrivateKeyExport.AddressSpec));
         }
 
+        // Bytes that are not UTF-8, such as a raw hash, are signed and recovered as they are.
+        byte[] raw = { 0xFF, 0xFE, 0x80, 0x00 };
+        using (IKeyOperations key = Key("m/44'/60'/0'/0/0"))
+        using (IKeyOperations recovered = signer.RecoverKey(Context, raw, await signer.SignDataAsync(key, 1, raw, false)))
+        {
+            Assert.Equal(EthAddress, recovered.ToAddressString(IPrivateKeyExport.AddressSpec));
+        }
+
         signature[64] = 35;
         Assert.Throws<Exception>(() => signer.RecoverKey(Context, message, signature));
         signature[64] = 26;

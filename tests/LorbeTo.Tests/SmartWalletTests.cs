@@ -111,7 +111,7 @@ public class SmartWalletTests
 
         BigInteger wei = BigInteger.Pow(10, 18);
         byte[] signature = Hex.Decode(await signer.GenerateProofAsync(key, To, wei, 9, 20000000000, 21000, "", 1));
-        byte[] hash = BufferExtensions.ComputeKeccak256(AddressEncoder.EncodeTransaction(To, wei, 9, 20000000000, 21000, "", null));
+        byte[] hash = BufferExtensions.ComputeKeccak256(AddressEncoder.EncodeTransaction(To, wei, 9, 20000000000, 21000, "", new AddressEncoder.SignatureParts(new byte[0], new byte[0], 1)));
         IntPtr recovered = NativeWalletMethods.EcRecover(hash, signature, (byte)(signature[64] - 27));
         Assert.Equal(Eth, new PublicKey(Context, BufferFactory2.BytesFromHandle(recovered)).ToAddressString(EthSpec));
 
