@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Numerics;
 using System.Text;
 using System.Threading.Tasks;
@@ -57,7 +56,7 @@ public class AddressFactory : PrivateKeyType, IKeyType
             throw new NotSupportedException();
         }
 
-        messageInput = Encoding.UTF8.GetBytes(AddressEncoder.MessageHeader + messageInput.Length.ToString()).Concat(messageInput).ToArray();
+        messageInput = AddressEncoder.PrefixMessage(messageInput);
         messageInput = BufferExtensions.ComputeKeccak256(messageInput);
 
         nint personalPublicKey = NativeGuard.EnsureValid(NativeWalletMethods.EcRecover(messageInput, signature, GetRecoveryId(signature[64])), WalletErrorCode.ErrorCode34);

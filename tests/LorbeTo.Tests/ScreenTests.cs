@@ -153,7 +153,6 @@ public class ScreenTests
         Open(field);
         var screen = Screen(shell);
         var entry = screen.FindViewById(Resource.Id.input_field);
-        Application.RunMainLoop(TimeSpan.FromMilliseconds(200));
         entry.ClearFocus();
         screen.Dispose();
         Send(field, new ReadyEvent());

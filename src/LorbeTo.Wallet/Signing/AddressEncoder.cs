@@ -87,9 +87,18 @@ public static class AddressEncoder
     /// </summary>
     public static async Task<byte[]> SignMessageAsync<T>(BigInteger networkID, byte[] message, bool asHex, T keys, Func<byte[], T, Task<SignatureParts>> sign)
     {
-        byte[] payload = asHex ? message : Encoding.UTF8.GetBytes(MessageHeader + message.Length).Concat(message).ToArray();
+        byte[] payload = asHex ? message : PrefixMessage(message);
         SignatureParts parts = await sign(payload, keys).ConfigureAwait(false);
         return parts.R.Concat(parts.S).Concat(new[] { (byte)(27 + (int)parts.V) }).ToArray();
+    }
+
+    /// <summary>
+    /// The bytes a personal message is signed and recovered as: header + decimal byte length +
+    /// the message's own bytes.
+    /// </summary>
+    public static byte[] PrefixMessage(byte[] message)
+    {
+        return Encoding.UTF8.GetBytes(MessageHeader + message.Length).Concat(message).ToArray();
     }
 
     private static string StripPrefix(string hex)
